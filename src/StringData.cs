@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+[Serializable]
+public class StringData : MonoBehaviour
+{
+    public StringData()
+    {
+    }
+
+    public virtual void Main()
+    {
+    }
+}
