@@ -2,6 +2,10 @@ using UnityEngine;
 using System;
 using Random = UnityEngine.Random;
 
+public enum AIType{Stupid, Average, Smart}
+public enum EnemyType{BikerHeavy, BikerMedium, BikerMini, CopHeavy, CopMini, CopTeargas, DadoBot, Dog, FatNinja, Hitman, MafiaMedium, MafiaSmall, MediumNinja, SmallNinja, Pigeon, Rat, Tommy}
+public enum EnemySay{Idle, Combat, Hurt, Dead, Attack1, Attack2}
+
 [System.Serializable]
 public class BaseAI : MonoBehaviour
 {
@@ -1098,4 +1102,133 @@ public class BaseAI : MonoBehaviour
 		if(Random.Range(0, 5) == 1)
 			ParticleFX.script.Thrust(trans.position, Vector2.zero, 20.0f);
 	}
+	
+	/// <summary>
+	/// A line of its own for the category (Attack1 and Attack2 shouts), closing after closeTime.
+	/// </summary>
+	public virtual void Say (EnemySay type, float closeTime)
+	{
+		Say((int)type, closeTime);
+	}
+	
+	// Each enemy class gives these the bodies it needs.
+	public virtual void Alert() { }
+	public virtual void Attack() { }
+	public virtual void Attack1() { }
+	public virtual void Attack2() { }
+	public virtual void AttackAir() { }
+	public virtual void AttackGround() { }
+	public virtual void Awake() { }
+	public virtual void Block() { }
+	public virtual void Chase() { }
+	public virtual void CheckPunchRange() { }
+	public virtual void CollectPigeon(Player p) { }
+	public virtual void DadoSay(int index, int chance) { }
+	public virtual void DefendAir() { }
+	public virtual void DefendGround() { }
+	public virtual void Earthquake() { }
+	public virtual void Escape() { }
+	public virtual void ExecuteEarthquake() { }
+	public virtual void Fall() { }
+	public virtual void FALLC1() { }
+	public virtual void FinishLaserAndDie() { }
+	public virtual void FinishLaserAndHurt() { }
+	public virtual void FireRocket(int rocketType) { }
+	public virtual bool Floor() { return false; }
+	public virtual void Fly() { }
+	public virtual void FLYC1() { }
+	public virtual void Hurt() { }
+	public virtual void HurtDado() { }
+	public virtual void Idle() { }
+	public virtual void IDLEC1() { }
+	public virtual void IdleWhileChase() { }
+	public virtual bool IsAttacking() { return false; }
+	public virtual void Jump() { }
+	public virtual void Knockback(Player p, float vx, float vy) { }
+	public virtual void Land() { }
+	public virtual void Laser(bool on) { }
+	public virtual void LaserAttack() { }
+	public virtual void LC1() { }
+	public virtual void LC2() { }
+	public virtual void LC3() { }
+	public virtual void LC4() { }
+	public virtual void LC5() { }
+	public virtual void LC6() { }
+	public virtual void LC7() { }
+	public virtual void LC8() { }
+	public virtual void MoveToLocation(float x) { }
+	public virtual int NearestWayPoint() { return 0; }
+	public virtual bool NoFloor() { return false; }
+	public virtual void Patrol() { }
+	public virtual void PlayAttack() { }
+	public virtual void PlayAttack1() { }
+	public virtual void PlayAttack2() { }
+	public virtual void PlayAttack3() { }
+	public virtual void PlayCollect() { }
+	public virtual void PlayDaze() { }
+	public virtual void PlayDead() { }
+	public virtual void PlayHurt() { }
+	public virtual void PlayIdle() { }
+	public virtual void PlayIdle1() { }
+	public virtual void PlayIdle2() { }
+	public virtual void PlayRun() { }
+	public virtual void PlaySkid() { }
+	public virtual void PlaySpecific(string s) { }
+	public virtual void PlayWalk() { }
+	public virtual void Punch() { }
+	public virtual void Rage() { }
+	public virtual void RC1() { }
+	public virtual void RC2() { }
+	public virtual void Reset() { }
+	public virtual void RocketAttack() { }
+	public virtual void Roll(int dir, float speed) { }
+	public virtual void Run() { }
+	public virtual void RunRandom() { }
+	public virtual void SetCloak(bool c) { }
+	public virtual void Shoot() { }
+	public virtual bool ShouldBlock() { return false; }
+	public virtual void SlidePunch() { }
+	public virtual void SPC1() { }
+	public virtual void Start() { }
+	public virtual void StartFinishLaserAndDie() { }
+	public virtual void StartFinishLaserAndHurt() { }
+	public virtual void StartRolling() { }
+	public virtual void ThrowStar() { }
+	public virtual void Thrusters() { }
+	public virtual void Update() { }
+	public virtual void UpdateAttack() { }
+	public virtual void UpdateAttack1() { }
+	public virtual void UpdateAttack2() { }
+	public virtual void UpdateAttackAir() { }
+	public virtual void UpdateAttackGround() { }
+	public virtual void UpdateAwaken() { }
+	public virtual void UpdateBlock() { }
+	public virtual void UpdateChase() { }
+	public virtual void UpdateCollected() { }
+	public virtual void UpdateDaze() { }
+	public virtual void UpdateDead() { }
+	public virtual void UpdateDefendAir() { }
+	public virtual void UpdateDefendGround() { }
+	public virtual void UpdateEarthquake() { }
+	public virtual void UpdateEscape() { }
+	public virtual void UpdateFall() { }
+	public virtual void UpdateFly() { }
+	public virtual void UpdateHurt() { }
+	public virtual void UpdateHurtCollider(float width, float height, float yOffset) { }
+	public virtual void UpdateIdle() { }
+	public virtual void UpdateJump() { }
+	public virtual void UpdateLand() { }
+	public virtual void UpdateLaserAttack() { }
+	public virtual void UpdateMoveToLocation() { }
+	public virtual void UpdatePatrol() { }
+	public virtual void UpdatePunch() { }
+	public virtual void UpdateRage() { }
+	public virtual void UpdateRocketAttack() { }
+	public virtual void UpdateRoll() { }
+	public virtual void UpdateRun() { }
+	public virtual void UpdateSpecific() { }
+	public virtual void UpdateUppercut() { }
+	public virtual void Uppercut() { }
+	public virtual void Vibrate() { }
+	public virtual void WALKC1() { }
 }

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum ChopperState{Idle, Chase}
+
 /// <summary>
 /// Flying enemy that hovers above its start point, chases the nearest player once within range, and
 /// fires rockets from an aimed bazooka until it strays too far from home.

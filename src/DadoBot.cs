@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum DadoState{Awaken, Idle, Patrol, Fly, Fall, RocketAttack, LaserAttack, FinishLaserAndDie, FinishLaserAndHurt, Uppercut, Punch, Hurt, Rage, Dead}
+
 
 /// <summary>
 /// Boss AI driven as a per-frame state machine. Each state has an entry method that sets dadoState

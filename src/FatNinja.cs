@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum FatNinjaState{Idle, Jump, Land, Block, Roll, Dead}
+
 /// <summary>
 /// Heavy ninja that idles, blocks, jumps onto players, rolls and squashes them; in boss mode it is
 /// kept between two x limits and triggers the goal on death.

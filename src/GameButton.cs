@@ -23,7 +23,7 @@ public class GameButton : MonoBehaviour {
     {
         if(sound != null)
 		    sound.PlaySound(0, transform.position);
-        PressGameButton.ac(command, parameters);
+        PressGameButton.PressGame(command, parameters);
 	}
 	
     public void Main() { 

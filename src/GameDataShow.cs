@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 
+public enum GameDataVisibleOperand{Equals, LessThan, GreaterThan}
+
 [Serializable]	
 [AddComponentMenu("LanbeZo/GUI/Game Data Visible")]
 public class GameDataShow : MonoBehaviour {

@@ -1,6 +1,9 @@
 using UnityEngine;
 using Boo.Lang.Runtime;
 
+public enum LightClassType{Point, Ambient}
+public enum LightQuality{High}
+
 [System.Serializable]
 public class LightClass {
 

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum LingoState{Open, Close}
+
 [System.Serializable]
 [AddComponentMenu("Example Studio/Lingo/Say")]
 public class LingoSay : MonoBehaviour {

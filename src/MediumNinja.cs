@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum MediumNinjaState{Idle, Run, AttackGround, AttackAir, Hurt, Dead}
+
 /// <summary>
 /// Sword fighter with its own state enum; each state entry resizes the collider so the hit area
 /// matches the pose.

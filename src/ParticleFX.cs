@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum ParticleType{Simple, Splash, Bubble, Drip, Thrust, Explosion, Rocket, TeargasGrow, TeargasFade, TeargasCan, TeargasCanEmit, Bullet, Bomb, Shiv, Earthquake, Wrench, FinishWrench, Dust, Stars}
+
 public class ParticleFX : MonoBehaviour
 {
 	//used as a flag to stop adding particles while another exists

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum PercentageBehaviour{None, Uniform, NonUniform, ScreenAspect}
+
 [AddComponentMenu( "LanbeZo/GUI/Percentage Scale" )]
 public class PercentageScale : MonoBehaviour
 {

@@ -1,9 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum StateType{None, Normal, Swimming, Climbing, Dead, Waterdead}
-public enum AnimStateType{None, Idle, Run, Swim, Skid, Jump, Climb, Stomp, Hurt, Dead, Custom}
+public enum StateType{None, Normal, Swimming, Climbing, Dead, Waterdead, Idle, Patrol, Chase, Attack1, Attack2, Hurt, Fly, Collected, Daze, Defend1, Defend2, Escape, MoveToLocation, Specific}
+public enum AnimStateType{None, Idle, Run, Swim, Skid, Jump, Climb, Stomp, Hurt, Dead, Custom, Walk, Attack1, Attack2, Attack3, Collected, Fly, Specific}
 public enum PlayerType{Joe, Jim, Both}
+public enum action{left, right, up, down, upleft, upright, downleft, downright, stop, jump, stopjump, shoot, stopshoot}
 [System.Serializable]	
 public class Player : MonoBehaviour
 {

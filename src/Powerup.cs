@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum powerupType{none, life, shoot, bomb, invunerable, slow}
+
 /// <summary>
 /// Collecting a pickup can grant a timed power, an extra life or score. It can then either
 /// disappear or regrow in place.

@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 
+public enum ShadowType{Auto, Manual}
+
 /// <summary>
 /// Draws a copy of this object's mesh with the "2D Shadow" shader at a point below it, either found
 /// by a downward linecast (Auto) or supplied by the caller (Manual).

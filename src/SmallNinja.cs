@@ -1,4 +1,6 @@
 using UnityEngine;
+
+public enum SmallNinjaState{Idle, Attack, Dead}
 [System.Serializable]
 public class SmallNinja:BaseAI {
 	public SmallNinjaStar star;

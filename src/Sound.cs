@@ -29,6 +29,14 @@ public class Sound : MonoBehaviour
     }
 
     /// <summary>
+    /// Plays the entry whose clip has this name.
+    /// </summary>
+    public virtual void PlaySound(string name, Vector3 pos)
+    {
+        SoundManager.script.PlaySound(sd.Find(s => s.clip.name == name), pos);
+    }
+
+    /// <summary>
     /// The id is a slot in the manager's pool, not an index into sd.
     /// </summary>
     public virtual bool IsPlaying(int id)

@@ -18,7 +18,7 @@ public class Splash : MonoBehaviour {
 	
 	public virtual void Update()
 	{
-		UpdateDeviceSpecifics.ar();
+		UpdateDeviceSpecifics.KeepFrameRate();
 	}
 	
 	public virtual void LoadWithoutGame()

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum TrailType{Snake, Static}
+
 /// <summary>
 /// Keeps amount copies of this object. Static trails drop a fading copy each time the object has
 /// moved updateDistance.

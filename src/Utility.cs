@@ -1,3 +1,5 @@
+public enum AxisType{XYZ, X, Y, Z}
+
 [System.Serializable]
 public class Utility : UnityEngine.MonoBehaviour {
 	/// <summary>Class representing a set of utility and helper functions for project</summary>

@@ -3,6 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum zoneType{none, solidPlatform, passPlatform, climb, water, hurt, death, goal, force, say, animate, restart, environment, camera, light, music}
+public enum zoneEnterType{playOrResumeAnim, playAnimFromStartWithTween}
+public enum zoneExitType{nothing, stopAnimWithTween, pauseAnim, playDefaultAnim}
+public enum EnvironmentType{None, Rain}
+public enum LookDirection{Neutral}
+
 
 /// <summary>
 /// One component per zone. The zone type chosen in the inspector sets the layer, the trigger mode

@@ -1,0 +1,1 @@
+public enum GameState{Normal, UpdateGoalPanel, Paused, FadeAndLoadMenu, FadeAndReload, FadeAndContinue, MenuFadeIn, MenuFadeOutAndMove}

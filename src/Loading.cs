@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Loads scenes by name.
+/// </summary>
+public static class Loading
+{
+	public static void LoadLevel(string level)
+	{
+		Application.LoadLevel(level);
+	}
+}
