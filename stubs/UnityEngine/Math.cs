@@ -101,7 +101,7 @@ namespace UnityEngine
 			double d = rad * 180 / Math.PI % 360;
 			if (d < 0) d += 360;
 			if (d > 359.9995) d = 0;
-			return (float)Math.Round(d, 4);
+			return (float)(Math.Round(d, 4) + 0.0);
 		}
 
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
