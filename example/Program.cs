@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,11 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
+	static readonly Dictionary<string, KeyCode[]> keys = new Dictionary<string, KeyCode[]> {
+		{ "left", new[] { KeyCode.LeftArrow, KeyCode.A } }, { "right", new[] { KeyCode.RightArrow, KeyCode.D } },
+		{ "up", new[] { KeyCode.UpArrow, KeyCode.W } }, { "down", new[] { KeyCode.DownArrow, KeyCode.S } },
+		{ "jump", new[] { KeyCode.Z, KeyCode.G } }, { "special", new[] { KeyCode.X, KeyCode.H } } };
+
 	public static int Main(string[] args)
 	{
 		PlayerPrefs.file = System.Environment.GetEnvironmentVariable("PLAYERPREFS")
@@ -22,31 +28,99 @@ public static class Program
 			: args[1] == "-" ? Console.In.ReadToEnd().Split('\n') : File.ReadAllLines(args[1]);
 		foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
 		{
+			Console.WriteLine("> " + line);
 			Run(line);
-			if (Application.quitRequested) break;
+			if (Application.quitRequested)
+			{
+				Console.WriteLine("the game quit");
+				break;
+			}
 		}
 		return 0;
 	}
 
+	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	/// <summary>Runs one command of a script.</summary>
 	public static void Run(string line)
 	{
 		var p = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		int slot = p.Length > 1 && p[1] == "p2" ? 1 : 0;
+		string key = p.Length > 1 ? p[p.Length - 1] : "";
+		string name = string.Join(" ", p.Skip(1));
 		switch (p[0])
 		{
-			case "frames": Host.Step(int.Parse(p[1], CultureInfo.InvariantCulture)); break;
+			case "frames": Host.Step((int)Number(p[1])); break;
+			case "hold": Input.SetKey(keys[key][slot], true); break;
+			case "release": Input.SetKey(keys[key][slot], false); break;
+			case "tap": Input.SetKey(keys[key][slot], true); Host.Step(1); Input.SetKey(keys[key][slot], false); Host.Step(1); break;
+			case "click": Click(Find(name)); break;
+			case "drag": Drag(Find(string.Join(" ", p.Skip(1).Take(p.Length - 3))), Number(p[p.Length - 2]), Number(p[p.Length - 1])); break;
+			case "place":
+				Find(string.Join(" ", p.Skip(1).Take(p.Length - 3))).transform.position = new Vector3(Number(p[p.Length - 2]), Number(p[p.Length - 1]), 0);
+				break;
 			case "show": Show(); break;
 			default: Console.WriteLine("unknown command: " + line); break;
 		}
 	}
 
+	static GameObject Find(string name)
+	{
+		var g = GameObject.Find(name);
+		if (g == null) throw new ArgumentException("no active object named " + name);
+		return g;
+	}
+
+	static Vector3 Screen(Vector3 world)
+	{
+		return Render.script.guiCamObj.camera.WorldToScreenPoint(world);
+	}
+
+	/// <summary>A touch pressed on the object for a frame and let go.</summary>
+	public static void Click(GameObject g)
+	{
+		var at = Screen(g.transform.position);
+		Input.SetMouse(at, true);
+		Host.Step(1);
+		Input.SetMouse(at, false);
+		Host.Step(1);
+	}
+
+	/// <summary>A touch pressed on the object, moved by (dx, dy) world units over 20 frames and let go.</summary>
+	public static void Drag(GameObject g, float dx, float dy)
+	{
+		var from = g.transform.position;
+		for (int i = 0; i <= 20; i++)
+		{
+			Input.SetMouse(Screen(from + new Vector3(dx, dy, 0) * (i / 20f)), true);
+			Host.Step(1);
+		}
+		Input.SetMouse(Input.mousePosition, false);
+		Host.Step(1);
+	}
+
+	static string F(float v) { return v.ToString("0.00", CultureInfo.InvariantCulture); }
+
 	static void Show()
 	{
-		Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "frame {0} time {1:0.00} scene {2}",
-			Host.frameCount, Time.time, Application.loadedLevelName));
+		var line = string.Format(CultureInfo.InvariantCulture, "frame {0} time {1:0.00} scene {2}", Host.frameCount, Time.time, Application.loadedLevelName);
+		if (Game.script)
+		{
+			var g = Game.script;
+			line += " state " + g.gameState + " paused " + Game.paused + " tint " + F(g.tint.r) + "," + F(g.tint.g) + "," + F(g.tint.b)
+				+ " character " + g.character;
+			if (g.showHelp) line += " help";
+		}
+		if (Render.script) line += " camera " + Render.script.trans.position;
+		if (Highlight.currentHighlight) line += " highlight " + Highlight.currentHighlight.name;
+		Console.WriteLine(line);
+		foreach (var f in UnityEngine.Object.FindObjectsOfType(typeof(exSpriteFont)).Cast<exSpriteFont>())
+			if (f.text.Length > 0 && f.renderer.isVisible) Console.WriteLine("text " + f.name + ": " + f.text);
+		var playing = UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Where(a => a.isPlaying).ToArray();
+		if (playing.Length > 0) Console.WriteLine("playing: " + string.Join(", ", playing.Select(a => a.clip.name + " volume " + F(a.volume))));
 		if (AudioSource.started.Count > 0) Console.WriteLine("sounds: " + string.Join(", ", AudioSource.started));
 		AudioSource.started.Clear();
-		if (PlayerPrefs.changed.Count > 0)
-			Console.WriteLine("saved: " + string.Join(", ", PlayerPrefs.changed.Distinct()));
+		if (PlayerPrefs.changed.Count > 0) Console.WriteLine("saved: " + string.Join(", ", PlayerPrefs.changed));
 		PlayerPrefs.changed.Clear();
 	}
 }

@@ -942,7 +942,7 @@ public class DadoBot : BaseAI {
 					Game.script.goalOffset = 5;
 				else
 					Game.script.goalOffset = -5;
-			ActivateGoal.ae(killedByPlayer);
+			ActivateGoal.Activate(killedByPlayer);
 			
 			saidDead = true;
 		}

@@ -27,7 +27,7 @@ public class GameDataText : MonoBehaviour {
         string[] items = combinedText.Split(","[0]);
         string tagline = string.Empty;
         string localline = string.Empty;
-        ls = LingoSource.Find(lingoSource);
+        ls = LingoSource.FindLingo(lingoSource);
 
         // if lingo exists, look inside
         if (ls != null) 

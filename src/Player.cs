@@ -141,7 +141,7 @@ public class Player : MonoBehaviour
 	ShadowClass shadow;
 	
 	[HideInInspector]public CacheClass clock;
-	[HideInInspector]public PClass powerupParticles;
+	[HideInInspector]public ParticleFXClass powerupParticles;
 	Sound sound;	
 	Flail flail;
 	
@@ -959,7 +959,7 @@ public class Player : MonoBehaviour
 		immortality = 0;
 		lives--;
 		
-		PlayerDied.ap();
+		PlayerDied.RestartFromCheckpoint();
 		CameraManager.script.ApeAnimateCameraStart();
 	}
 	
@@ -1464,7 +1464,7 @@ public class Player : MonoBehaviour
 				
 			case zoneType.goal:
 				z.PlayGoalSound();
-				ActivateGoal.ae(script);
+				ActivateGoal.Activate(script);
 				anim.Pause();
 				break;
 			case zoneType.music:

@@ -73,15 +73,15 @@ public class SmallNinjaStar : MonoBehaviour
 				player = Player.jimScript;
 			player.Hurt (false);
 			// Adding 180 points the puff back along the incoming path.
-			angle = MathClass.Angle2D (Vector3.zero, vel) + 180;
+			angle = Utility.Angle2D (0, 0, vel.x, vel.y) + 180;
 			ParticleFX.script.BulletPuff (trans.position, angle);
 			Disable ();
 		}else if(lay == Layer.PLATFORM){
-			angle = MathClass.Angle2D (Vector3.zero, vel) + 180;
+			angle = Utility.Angle2D (0, 0, vel.x, vel.y) + 180;
 			ParticleFX.script.BulletPuff (trans.position, angle);
 			Disable ();
 		}else if(lay == Layer.PLATFORMPASS){
-			angle = MathClass.Angle2D (Vector3.zero, vel) + 180;
+			angle = Utility.Angle2D (0, 0, vel.x, vel.y) + 180;
 			ParticleFX.script.BulletPuff (trans.position, angle);
 			Disable ();
 		}

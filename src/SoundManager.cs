@@ -76,7 +76,7 @@ public class SoundManager : MonoBehaviour
         currentV = 0;
         currentP = 0;
         targetV = 0;
-        currentP = 0;
+        targetP = 0;
         musicIsPlaying = false;
         tweenSpeed = 1f;
         currentMusicClip = null;

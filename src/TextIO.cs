@@ -6,7 +6,7 @@ using UnityEngine;
 public class TextIO : MonoBehaviour
 {
     [NonSerialized]
-    public static string Desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+    public static string Desktop = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
 
     [NonSerialized]
     public static StreamWriter f;

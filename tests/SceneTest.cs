@@ -7,16 +7,17 @@ using Xunit;
 
 /// <summary>
 /// Each test starts the program afresh: a new clock, the example's scene builders and its own
-/// saved-values file.
+/// saved-values file. What the game logs is kept in log.
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
 	protected readonly string prefsFile = Path.GetTempFileName();
+	protected readonly StringWriter log = new StringWriter();
 
 	protected SceneTest()
 	{
 		Host.Clear();
-		Host.log = TextWriter.Null;
+		Host.log = log;
 		PlayerPrefs.file = prefsFile;
 		Scenes.RegisterAll();
 	}
@@ -24,5 +25,29 @@ public abstract class SceneTest : IDisposable
 	/// <summary>Runs frames for this many seconds of 1/60 s frames.</summary>
 	protected static void Seconds(float s) { Host.Step((int)Math.Round(s * 60)); }
 
-	public void Dispose() { File.Delete(prefsFile); }
+	/// <summary>Loads the scene and runs it until its first fade-in is over.</summary>
+	protected static void Start(string scene)
+	{
+		Host.Load(scene);
+		Seconds(1.5f);
+	}
+
+	/// <summary>Starts the program again on the same saved values.</summary>
+	protected void Restart(string scene)
+	{
+		Host.Clear();
+		PlayerPrefs.file = prefsFile;
+		Start(scene);
+	}
+
+	protected static GameObject Obj(string name) { return GameObject.Find(name); }
+	protected static T Get<T>(string name) where T : Component { return Obj(name).GetComponent<T>(); }
+	protected static void Click(string name) { Program.Click(Obj(name)); }
+	protected static void Tap(string key) { Program.Run("tap " + key); }
+
+	public void Dispose()
+	{
+		Assert.Equal(0, Host.errors);
+		File.Delete(prefsFile);
+	}
 }

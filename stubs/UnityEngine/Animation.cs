@@ -10,12 +10,12 @@ namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 
-	/// <summary>A clip asset. Host hook: the builders make clips with a length, a wrap mode and events (time, method).</summary>
+	/// <summary>A clip asset. Host hook: the builders make clips with a length, a wrap mode and events (time, method, argument or null).</summary>
 	public sealed class AnimationClip : Object
 	{
 		public float length;
 		public WrapMode wrapMode;
-		public List<(float time, string method)> events = new List<(float, string)>();
+		public List<(float time, string method, object value)> events = new List<(float, string, object)>();
 		public AnimationClip(string name, float length, WrapMode wrapMode) { this.name = name; this.length = length; this.wrapMode = wrapMode; }
 	}
 
@@ -87,13 +87,18 @@ namespace UnityEngine
 			{
 				float from = s.time;
 				s.time += gameDelta * s.speed;
-				foreach (var e in s.clip.events)
-					if (e.time > from && e.time <= s.time) gameObject.SendMessage(e.method, null, SendMessageOptions.RequireReceiver);
+				Send(s, from, s.time);
 				if (s.time < s.length || s.length <= 0) continue;
-				if (s.wrapMode == WrapMode.Loop) s.time %= s.length;
+				if (s.wrapMode == WrapMode.Loop) { s.time %= s.length; Send(s, -1, s.time); }
 				else if (s.wrapMode == WrapMode.ClampForever) s.time = s.length;
 				else { s.enabled = false; s.time = 0; }
 			}
+		}
+
+		void Send(AnimationState s, float from, float to)
+		{
+			foreach (var e in s.clip.events.ToArray())
+				if (e.time > from && e.time <= Math.Min(to, s.length)) gameObject.SendMessage(e.method, e.value, SendMessageOptions.RequireReceiver);
 		}
 
 		public IEnumerator GetEnumerator() { return States.GetEnumerator(); }

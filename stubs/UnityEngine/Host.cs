@@ -69,12 +69,14 @@ namespace UnityEngine
 			foreach (var o in all) o.destroyed = true;
 			all.Clear(); objects.Clear(); behaviours.Clear(); advancing.Clear(); invokes.Clear(); Physics.overlaps.Clear();
 			time = 0; frameCount = 0; errors = 0; pendingLevel = null; Time.timeScale = 1;
+			Input.Clear();
 			Application.loadedLevelName = "";
 		}
 
 		static void Frame(float dt)
 		{
 			frameCount++;
+			Input.NextFrame();
 			unscaledDeltaTime = dt;
 			deltaTime = dt * Time.timeScale;
 			time += deltaTime;
@@ -168,6 +170,25 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsNotSerialized && !f.IsInitOnly && (builtIn || f.IsPublic) && Copyable(f.FieldType))
 						f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
+		}
+
+		/// <summary>
+		/// A script made while a scene is built is as if loaded from the scene file: its saved fields
+		/// hold no null strings, arrays, lists or serializable classes.
+		/// </summary>
+		internal static void InitSerialized(Component c)
+		{
+			if (!building || c.GetType().Assembly == typeof(Host).Assembly) return;
+			foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				var t = f.FieldType;
+				if (f.IsNotSerialized || f.GetValue(c) != null) continue;
+				if (t == typeof(string)) f.SetValue(c, "");
+				else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) || t.IsSerializable && t.IsClass
+					&& !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+					f.SetValue(c, Activator.CreateInstance(t));
+			}
 		}
 
 		static bool Copyable(Type t)

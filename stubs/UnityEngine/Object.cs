@@ -133,6 +133,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			var c = Attach((Component)Activator.CreateInstance(componentType, true));
+			Host.InitSerialized(c);
 			Host.WakeTree(this);
 			return c;
 		}

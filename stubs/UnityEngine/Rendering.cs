@@ -119,6 +119,22 @@ namespace UnityEngine
 			return new Vector2(h * aspect, h);
 		}
 
+		/// <summary>A screen point in pixels (z: the distance in front of the camera) to the world.</summary>
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			var half = HalfView(p.z);
+			var c = transform.position;
+			return new Vector3(c.x + (p.x / Screen.width * 2 - 1) * half.x, c.y + (p.y / Screen.height * 2 - 1) * half.y, c.z + p.z);
+		}
+
+		/// <summary>A world point to the screen in pixels, with its distance in front of the camera as z.</summary>
+		public Vector3 WorldToScreenPoint(Vector3 w)
+		{
+			var c = transform.position;
+			var half = HalfView(w.z - c.z);
+			return new Vector3(((w.x - c.x) / half.x + 1) / 2 * Screen.width, ((w.y - c.y) / half.y + 1) / 2 * Screen.height, w.z - c.z);
+		}
+
 		internal bool Sees(Bounds b)
 		{
 			var p = transform.position;

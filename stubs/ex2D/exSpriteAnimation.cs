@@ -6,13 +6,13 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>A clip asset. Host hook: the builders make clips with frames, a frame rate, a wrap mode and events (frame, method).</summary>
+/// <summary>A clip asset. Host hook: the builders make clips with frames, a frame rate, a wrap mode and events (frame, method, argument or null).</summary>
 public class exSpriteAnimClip : UnityEngine.Object
 {
 	public int frames;
 	public float frameRate;
 	public WrapMode wrapMode;
-	public List<(int frame, string method)> events = new List<(int, string)>();
+	public List<(int frame, string method, object value)> events = new List<(int, string, object)>();
 
 	public exSpriteAnimClip(string name, int frames, float frameRate, WrapMode wrapMode)
 	{
@@ -101,7 +101,7 @@ public class exSpriteAnimation : MonoBehaviour, Host.IAdvancing
 		foreach (var e in current.clip.events.ToArray())
 		{
 			float t = current.clip.frameRate > 0 ? e.frame / current.clip.frameRate : 0;
-			if (t > from && t <= to) gameObject.SendMessage(e.method, null, SendMessageOptions.RequireReceiver);
+			if (t > from && t <= to) gameObject.SendMessage(e.method, e.value, SendMessageOptions.RequireReceiver);
 		}
 	}
 
