@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Moves a box through the level by linecasts against the platform layers. Each frame the owner
 /// sets vel, the displacement of this frame, and the platform it rides (parent), then calls
-/// Calculate, which moves trans and reports what the box hit. The box is centred on pos and size
-/// holds its half width and half height.
+/// Calculate, which moves trans and reports what the box hit. size holds the box's half width and
+/// half height; the box stands on pos (the feet), so it moves from pos.y up to pos.y + 2 * size.y.
 /// </summary>
 [System.Serializable]
 public class Flail : MonoBehaviour
@@ -83,7 +83,7 @@ public class Flail : MonoBehaviour
 		hitColliderX = null;
 		hitColliderY = null;
 
-		// Horizontal: three rays from the centre line, at the bottom, the middle and the top.
+		// Horizontal: three rays from the centre line, near the feet, at the middle and near the top.
 		p.x += vel.x;
 		if (vel.x != 0)
 		{
@@ -91,7 +91,7 @@ public class Flail : MonoBehaviour
 			RaycastHit hit;
 			for (int i = -1; i <= 1; i++)
 			{
-				Vector3 from = new Vector3(p.x - vel.x, p.y + i * size.y * 0.8f, p.z);
+				Vector3 from = new Vector3(p.x - vel.x, p.y + size.y + i * size.y * 0.8f, p.z);
 				if (Cast(from, new Vector3(side, 0, 0), size.x + Mathf.Abs(vel.x), side < 0 ? maskLeft : maskRight, out hit))
 					if (hitColliderX == null || Mathf.Abs(hit.point.x - from.x) < Mathf.Abs(hitPoint.x - from.x))
 					{
@@ -103,14 +103,14 @@ public class Flail : MonoBehaviour
 			}
 		}
 
-		// Vertical: three rays from just inside the bottom (or top) edge.
+		// Vertical: three rays from just above the feet (or just below the top).
 		int dir = vel.y > 0 ? 1 : -1;
 		float length = Mathf.Abs(vel.y) + skin * 2;
 		RaycastHit vhit;
 		float best = float.MaxValue;
 		for (int i = -1; i <= 1; i++)
 		{
-			Vector3 from = new Vector3(p.x + i * size.x * 0.9f, p.y + dir * (size.y - skin), p.z);
+			Vector3 from = new Vector3(p.x + i * size.x * 0.9f, p.y + size.y + dir * (size.y - skin), p.z);
 			if (Cast(from, new Vector3(0, dir, 0), length, dir < 0 ? maskDown : maskUp, out vhit) && vhit.distance < best)
 			{
 				best = vhit.distance;
@@ -120,7 +120,7 @@ public class Flail : MonoBehaviour
 			}
 		}
 		if (hitDirY != 0)
-			p.y = hitPoint.y - dir * size.y;
+			p.y = dir < 0 ? hitPoint.y : hitPoint.y - size.y * 2;
 		else
 			p.y += vel.y;
 
@@ -134,7 +134,8 @@ public class Flail : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True when the box overlaps the collider class's box.
+	/// True when a box of half size size centred on pos overlaps the collider class's box (the tear
+	/// gas cloud places pos at the middle of its cloud).
 	/// </summary>
 	public virtual bool Collide(ColliderClass c)
 	{
