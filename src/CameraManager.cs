@@ -82,10 +82,12 @@ public class CameraManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the camera on the players at once, or on the restart point when there are none.
+	/// Ends a scripted move and puts the camera on the players at once, or on the restart point
+	/// when there are none.
 	/// </summary>
 	public virtual void SetupCamera()
 	{
+		animating = false;
 		Vector3 p = Render.script.trans.position;
 		Vector2 t;
 		if (!Target(out t))
