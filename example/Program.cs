@@ -111,7 +111,11 @@ public static class Program
 				+ " character " + g.character;
 			if (g.showHelp) line += " help";
 		}
-		if (Render.script) line += " camera " + Render.script.trans.position;
+		if (Render.script)
+		{
+			var b = Render.script.mainCam.backgroundColor;
+			line += " camera " + Render.script.trans.position + " background " + F(b.r) + "," + F(b.g) + "," + F(b.b);
+		}
 		if (Highlight.currentHighlight) line += " highlight " + Highlight.currentHighlight.name;
 		Console.WriteLine(line);
 		foreach (var f in UnityEngine.Object.FindObjectsOfType(typeof(exSpriteFont)).Cast<exSpriteFont>())
