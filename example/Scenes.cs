@@ -60,6 +60,16 @@ public static class Scenes
 		return b;
 	}
 
+	/// <summary>Something to touch: a sprite with a box of the same size on the UI layer.</summary>
+	static GameObject Touchable(string name, float x, float y, float w, float h, Transform parent = null)
+	{
+		var g = Make(name, x, y, 0, parent);
+		g.layer = Layer.UI;
+		Sprite(g, w, h);
+		Box(g, w, h);
+		return g;
+	}
+
 	/// <summary>
 	/// What every scene of the game holds: the Game object (Engine first, so every script moves by
 	/// this frame's time, then input), the camera rig and the sound manager.
@@ -110,9 +120,7 @@ public static class Scenes
 
 	static MenuButton Button(string name, float x, float y, string command, string parameter = "", Transform target = null)
 	{
-		var g = Make(name, x, y);
-		Sprite(g, 2, 0.8f);
-		Box(g, 2, 0.8f);
+		var g = Touchable(name, x, y, 2, 0.8f);
 		Sounds(g, "Click");
 		var b = g.AddComponent<MenuButton>();
 		b.command = command;
@@ -136,10 +144,7 @@ public static class Scenes
 	static MenuSlider Slider(string name, float x, float y, string link, out MenuSliderControllerForDigitalInput control)
 	{
 		Sprite(Make(name.Replace("Handle", "Track"), x, y, 0.1f), 4, 0.2f);
-		var h = Make(name, x, y);
-		h.layer = Layer.UI;
-		Sprite(h, 0.5f, 0.5f);
-		Box(h, 0.5f, 0.8f);
+		var h = Touchable(name, x, y, 0.5f, 0.8f);
 		var s = h.AddComponent<MenuSlider>();
 		s.range = 2;
 		s.gameDataLink = link;
@@ -238,10 +243,7 @@ public static class Scenes
 		var editor = Make("Layout Editor", 40, 0).transform;
 		foreach (var (name, link, side) in new[] { ("Drag Dpad", "dpad", -1), ("Drag A", "buttona", 1), ("Drag B", "buttonb", 1) })
 		{
-			var d = Make(name, 40, 0, 0, editor);
-			d.layer = Layer.UI;
-			Sprite(d, 1.5f, 1.5f);
-			Box(d, 1.5f, 1.5f);
+			var d = Touchable(name, 40, 0, 1.5f, 1.5f, editor);
 			var drag = d.AddComponent<MenuDpadDrag>();
 			drag.gameDataLink = link;
 			drag.constrainSide = side;
@@ -254,19 +256,13 @@ public static class Scenes
 
 		// Level select panel: a selector moved by left and right or by the bumpers, the levels'
 		// locks and best score, and the in-game buttons
-		var selector = Make("Level Selector", 60, 1);
-		selector.layer = Layer.UI;
-		Sprite(selector, 4, 2);
-		Box(selector, 4, 2);
+		var selector = Touchable("Level Selector", 60, 1, 4, 2);
 		selector.AddComponent<SwipeLevels>();
 		var selectorControl = selector.AddComponent<MenuSliderControllerForDigitalInput>();
 		selectorControl.levelSelectTarget = selector;
 		foreach (var (name, id, x) in new[] { ("Previous Bumper", 0, 57f), ("Next Bumper", 1, 63f) })
 		{
-			var g = Make(name, x, 1);
-			g.layer = Layer.UI;
-			Sprite(g, 1, 1);
-			Box(g, 1, 1);
+			var g = Touchable(name, x, 1, 1, 1);
 			var bumper = g.AddComponent<Bumper>();
 			bumper.id = id;
 			bumper.target = selector;
@@ -294,10 +290,7 @@ public static class Scenes
 		foreach (var (name, command, x) in new[] { ("Pause Button", "pause", 56f), ("Play On Button", "play", 58f), ("Retry Button", "retry", 60f),
 			("Menu Button", "menu", 62f), ("Continue Button", "continue", 64f), ("Help Button", "help", 66f), ("Back Help Button", "backhelp", 68f), ("Skip Button", "skip", 70f) })
 		{
-			var g = Make(name, x, -4.5f);
-			g.layer = Layer.UI;
-			Sprite(g, 1.5f, 0.6f);
-			Box(g, 1.5f, 0.6f);
+			var g = Touchable(name, x, -4.5f, 1.5f, 0.6f);
 			Sounds(g, "Click");
 			g.AddComponent<GameButton>().command = command;
 		}

@@ -24,7 +24,7 @@ namespace UnityEngine
 		internal static float deltaTime, unscaledDeltaTime;
 		internal static string pendingLevel;
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
+		static readonly Dictionary<(Type, string), (MethodInfo method, Type parameter)[]> methods = new Dictionary<(Type, string), (MethodInfo, Type)[]>();
 		static bool building;
 
 		/// <summary>Where Debug.Log and print write.</summary>
@@ -137,12 +137,12 @@ namespace UnityEngine
 				for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 					list.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 						.Where(mi => mi.Name == name && mi.GetParameters().Length <= 1 && !list.Any(o => o.GetBaseDefinition() == mi.GetBaseDefinition())));
-				methods[(type, name)] = found = list.ToArray();
+				methods[(type, name)] = found = list.Select(mi => (mi, mi.GetParameters().FirstOrDefault()?.ParameterType)).ToArray();
 			}
-			var method = found.FirstOrDefault(mi => mi.GetParameters().Length == 1 && Fits(mi.GetParameters()[0].ParameterType, value))
-				?? found.FirstOrDefault(mi => mi.GetParameters().Length == 0);
-			if (method == null) return false;
-			try { method.Invoke(c, method.GetParameters().Length == 1 ? new[] { value } : null); }
+			var call = found.FirstOrDefault(m => m.parameter != null && Fits(m.parameter, value));
+			if (call.method == null) call = found.FirstOrDefault(m => m.parameter == null);
+			if (call.method == null) return false;
+			try { call.method.Invoke(c, call.parameter != null ? new[] { value } : null); }
 			catch (TargetInvocationException e)
 			{
 				errors++;
