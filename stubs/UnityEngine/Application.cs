@@ -35,7 +35,7 @@ namespace UnityEngine
 		static Dictionary<string, object> values;
 		static string path;
 
-		/// <summary>Host hook: what was written (key=value) or deleted since the example last showed it.</summary>
+		/// <summary>Host hook: what was written (key=value) or wiped since the example last showed it.</summary>
 		public static List<string> changed = new List<string>();
 
 		/// <summary>Host hook: the file that keeps the keys; it is read at once.</summary>
@@ -83,9 +83,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
 		public static void SetInt(string key, int value) { Write(key, value); }
 		public static void SetFloat(string key, float value) { Write(key, value); }
-		public static void SetString(string key, string value) { Write(key, value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); changed.Add(key + " deleted"); Save(); }
 		public static void DeleteAll() { changed.Add("all deleted"); Values.Clear(); Save(); }
 	}
 

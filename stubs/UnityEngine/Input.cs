@@ -8,15 +8,13 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), before = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static bool mouse, mouseBefore, mouseDown, mouseUp;
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), before = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+		static bool mouse, mouseBefore, mouseUp;
 
 		public static Vector3 mousePosition { get; private set; }
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButton(int button) { return button == 0 && mouse; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 
 		/// <summary>Host hook: a key is pressed or let go; it counts from the next frame.</summary>
@@ -27,11 +25,9 @@ namespace UnityEngine
 
 		internal static void NextFrame()
 		{
-			down.Clear(); up.Clear();
+			down.Clear();
 			foreach (var k in held) if (!before.Contains(k)) down.Add(k);
-			foreach (var k in before) if (!held.Contains(k)) up.Add(k);
 			before.Clear(); before.UnionWith(held);
-			mouseDown = mouse && !mouseBefore;
 			mouseUp = !mouse && mouseBefore;
 			mouseBefore = mouse;
 		}
