@@ -57,7 +57,8 @@ public static class Program
 			case "click": Click(Find(name)); break;
 			case "drag": Drag(Find(string.Join(" ", p.Skip(1).Take(p.Length - 3))), Number(p[p.Length - 2]), Number(p[p.Length - 1])); break;
 			case "place":
-				Find(string.Join(" ", p.Skip(1).Take(p.Length - 3))).transform.position = new Vector3(Number(p[p.Length - 2]), Number(p[p.Length - 1]), 0);
+				var t = Find(string.Join(" ", p.Skip(1).Take(p.Length - 3))).transform;
+				t.position = new Vector3(Number(p[p.Length - 2]), Number(p[p.Length - 1]), t.position.z);
 				break;
 			case "show": Show(); break;
 			default: Console.WriteLine("unknown command: " + line); break;
@@ -114,10 +115,32 @@ public static class Program
 		if (Render.script)
 		{
 			var b = Render.script.mainCam.backgroundColor;
-			line += " camera " + Render.script.trans.position + " background " + F(b.r) + "," + F(b.g) + "," + F(b.b);
+			line += " camera " + Render.script.trans.position + " zoom " + F(Render.script.mainCam.orthographicSize) + " background " + F(b.r) + "," + F(b.g) + "," + F(b.b);
 		}
+		if (global::Environment.script && global::Environment.script.environment != EnvironmentType.None) line += " environment " + global::Environment.script.environment;
 		if (Highlight.currentHighlight) line += " highlight " + Highlight.currentHighlight.name;
 		Console.WriteLine(line);
+		foreach (var p in new[] { Player.joeScript, Player.jimScript })
+			if (p && p.gameObject.activeInHierarchy)
+			{
+				var clip = p.GetComponent<exSpriteAnimation>().GetCurrentAnimation();
+				Console.WriteLine(p.name + (p.enabled ? "" : " (hidden)") + " at " + p.trans.position + " state " + p.state + " clip " + (clip == null ? "none" : clip.name)
+					+ " facing " + (p.sprite.scale.x < 0 ? "left" : "right") + " lives " + p.lives + " score " + p.score + " pigeons " + p.collectedPigeons + " powerup " + p.powerup
+					+ " colour " + F(p.sprite.color.r) + "," + F(p.sprite.color.g) + "," + F(p.sprite.color.b) + "," + F(p.sprite.color.a));
+			}
+		var clips = UnityEngine.Object.FindObjectsOfType(typeof(Animation)).Cast<Animation>().SelectMany(a => a.Cast<AnimationState>()
+			.Where(st => st.enabled && a.enabled).Select(st => a.name + " " + st.name + " speed " + F(st.speed)))
+			.Concat(UnityEngine.Object.FindObjectsOfType(typeof(Zone)).Cast<Zone>().Where(z => z.flagAnim && z.flagAnim.IsPlaying()).Select(z => z.name + " " + z.flagAnim.GetCurrentAnimation().name)).ToArray();
+		if (clips.Length > 0) Console.WriteLine("animating: " + string.Join(", ", clips));
+		foreach (var (at, m) in Graphics.drawn.Where(d => d.material.shader && d.material.shader.name == "2D Shadow"))
+			Console.WriteLine("shadow at " + at + " alpha " + F(m.GetVector("_data").y));
+		if (EscapingPigeon.pigeon != null && EscapingPigeon.pigeon.Any(e => e && e.gameObject.activeSelf))
+			Console.WriteLine("escaping pigeons: " + EscapingPigeon.pigeon.Count(e => e && e.gameObject.activeSelf));
+		if (ParticleFX.script && ParticleFX.script.part != null)
+		{
+			var live = ParticleFX.script.part.Where(x => x.used).GroupBy(x => x.type).Select(g => g.Key + " " + g.Count()).ToArray();
+			if (live.Length > 0) Console.WriteLine("particles: " + string.Join(", ", live));
+		}
 		foreach (var f in UnityEngine.Object.FindObjectsOfType(typeof(exSpriteFont)).Cast<exSpriteFont>())
 			if (f.text.Length > 0 && f.renderer.isVisible) Console.WriteLine("text " + f.name + ": " + f.text);
 		var playing = UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Where(a => a.isPlaying).ToArray();

@@ -11,7 +11,7 @@ public static class Scenes
 	{
 		Host.Register("Splash", Splash);
 		Host.Register("Menu", Menu);
-		Host.Register("Level_01", Level);
+		Host.Register("Level_01", Level01);
 	}
 
 	static GameObject Make(string name, float x = 0, float y = 0, float z = 0, Transform parent = null)
@@ -111,11 +111,221 @@ public static class Scenes
 		Sprite(Make("Splash"), 10, 6).gameObject.AddComponent<Splash>();
 	}
 
-	/// <summary>A level's scene; it holds only the parts every scene has until the levels are built.</summary>
-	public static void Level()
+	static exSpriteAnimation Clips(GameObject g, params exSpriteAnimClip[] clips)
+	{
+		var a = g.AddComponent<exSpriteAnimation>();
+		a.animations.AddRange(clips);
+		return a;
+	}
+
+	static exSpriteAnimClip Frames(string name, int frames, WrapMode mode = WrapMode.Loop)
+	{
+		return new exSpriteAnimClip(name, frames, 20, mode);
+	}
+
+	static Zone Area(string name, zoneType type, float x, float y, float w, float h)
+	{
+		var g = Make(name, x, y);
+		Box(g, w, h);
+		var z = g.AddComponent<Zone>();
+		z.zone = type;
+		return z;
+	}
+
+	/// <summary>A platform as its zone sets it up: a box on the platform layers, its top at top.</summary>
+	static Zone Platform(string name, float left, float right, float top, float bottom, bool pass = false)
+	{
+		var z = Area(name, pass ? zoneType.passPlatform : zoneType.solidPlatform, (left + right) / 2, (top + bottom) / 2, right - left, top - bottom);
+		z.gameObject.layer = pass ? Layer.PLATFORMPASS : Layer.PLATFORM;
+		return z;
+	}
+
+	/// <summary>
+	/// Joe or Jim: the sprite with the clips Player plays (the run clip's frames call Footstep),
+	/// the footstep sound, a shadow of the sprite's mesh, the Flail that moves them and Player; a
+	/// legacy Animation holds the cut-scene clips that drive the player through its events.
+	/// </summary>
+	static Player Hero(string name, float x, AnimationClip cutScene)
+	{
+		var g = Make(name, x, 0);
+		var sprite = Sprite(g, 40, 80);
+		sprite.scale = new Vector2(0.02f, 0.02f);
+		sprite.anchor = exPlane.Anchor.BotCenter;
+		g.AddComponent<MeshFilter>().mesh = new Mesh();
+		g.renderer.sharedMaterial = new Material();
+		Sounds(g, "Footstep");
+		var run = Frames(name + "_Run", 8);
+		run.events.Add((2, "Footstep", null));
+		run.events.Add((6, "Footstep", null));
+		Clips(g, Frames(name + "_Idle", 8), run, Frames(name + "_Skid", 4, WrapMode.ClampForever), Frames(name + "_Jump", 6, WrapMode.ClampForever),
+			Frames(name + "_Stomp", 6, WrapMode.ClampForever), Frames(name + "_Swim", 8), Frames(name + "_Ladder", 8), Frames(name + "_Got_Hurt", 10, WrapMode.Once),
+			Frames(name + "_Death", 12, WrapMode.ClampForever), Frames(name + "_Wave", 10, WrapMode.Once));
+		g.AddComponent<ShadowClass>().type = ShadowType.Manual;
+		g.AddComponent<Flail>();
+		var cut = g.AddComponent<Animation>();
+		cut.playAutomatically = false;
+		cut.clip = cutScene;
+		var clock = Make(name + " Clock", x, 2);
+		Sprite(clock, 30, 30).scale = new Vector2(0.02f, 0.02f);
+		Clips(clock, Frames(name + " Clock Tick", 12));
+		return g.AddComponent<Player>();
+	}
+
+	/// <summary>
+	/// What every level holds besides its layout: the game with its sounds, the particle pool and
+	/// the pigeon that ParticleFX and EscapingPigeon clone, the speech bubble templates, and Joe
+	/// and Jim at the start.
+	/// </summary>
+	static Game LevelCommon(string nextLevel, AnimationClip joeCutScene = null, AnimationClip jimCutScene = null)
 	{
 		var game = Core("Splash", "Wrench", "Hit", "Rocket", "Explosion", "Can", "Pigeon", "Oilcan");
-		game.nextLevel = "Menu";
+		game.nextLevel = nextLevel;
+		game.gameObject.AddComponent<ParticleFX>();
+		// The GUI camera looks at the in-game buttons, away from the level.
+		GameObject.Find("GUI Camera").transform.position = new Vector3(0, 1000, -10);
+		GameButtons(-7, 995.5f);
+
+		var pool = Make("Particle Pool", 0, -100);
+		Sprite(pool, 50, 50);
+		Clips(pool, Frames("Splash", 8, WrapMode.Once), Frames("Bubble", 4), Frames("Bullet", 2), Frames("Trail 1", 6), Frames("Trail 2", 6),
+			Frames("Trail 3", 6), Frames("Trail 4", 6), Frames("Explosion", 12, WrapMode.Once), Frames("Rocket", 4), Frames("Bomb", 4),
+			Frames("HeroDustParticle", 8, WrapMode.Once), Frames("StompPuff", 6, WrapMode.Once), Frames("Wrench", 4), Frames("Stars", 8),
+			Frames("Rain_01", 6, WrapMode.Once), Frames("Rain_02", 6, WrapMode.Once), Frames("Rain_03", 6, WrapMode.Once), Frames("Quake", 6),
+			Frames("TeargasCan", 4), Frames("Vertical Smoke", 8), Frames("Shiv", 4));
+		pool.AddComponent<Flail>();
+
+		var pigeon = Make("Escaping Pigeon", 0, -100);
+		Sprite(pigeon, 40, 40);
+		Clips(pigeon, Frames("A_Pigeon_Fly", 6), Frames("A_Pigeon_Poof", 8, WrapMode.Once));
+		pigeon.AddComponent<EscapingPigeon>();
+
+		var box = Make("SayBox", 0, -50);
+		box.AddComponent<MeshRenderer>();
+		box.AddComponent<exSpriteBorder>();
+		Font(Make("Language Text", 0, -50));
+		Sprite(Make("Tick", 0, -50), 0.5f, 0.5f);
+
+		Hero("Joe", 0, joeCutScene);
+		Hero("Jim", 1, jimCutScene);
+		return game;
+	}
+
+	/// <summary>
+	/// Level_01, left to right: a say zone, a cut-scene that drives Joe, a pass-through platform, a
+	/// step, a ladder to a ledge, a water pool, an animate zone with a windmill, wind, a light, rain,
+	/// a checkpoint with the level music, a pit crossed on a moving platform, pigeons, spikes, a
+	/// camera zone and the goal.
+	/// </summary>
+	public static void Level01()
+	{
+		LevelCommon("Level_02", CutScene("Joe"), CutScene("Jim"));
+		var lingo = Make("Level Lingo Source").AddComponent<LingoSource>();
+		lingo.items = new[] { "Let's go!", "Mind the gap.", "Pigeons!", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
+
+		Platform("Wall Left", -4, -3, 10, 0);
+		Platform("Ground A", -4, 30, 0, -6);
+		var say = Area("Say Zone", zoneType.say, 4.5f, 1, 3, 2);
+		say.gameObject.AddComponent<LingoSay>();
+		say.lingoSource = "Level Lingo Source";
+		say.sayTextNumber = 0;
+		say.sayTextNumber2 = 2;
+		var cutZone = Area("Cut Scene Zone", zoneType.animate, 7.5f, 1, 1, 2);
+		cutZone.reactOnce = true;
+		cutZone.animObj = new[] { GameObject.Find("Joe"), GameObject.Find("Jim") };
+		cutZone.clipText = new[] { "Joe Cut Scene", "Jim Cut Scene" };
+		Platform("Ledge Low", 12, 16, 2, 1.7f, true);
+		Platform("Step", 18, 20, 1, 0);
+		Area("Ladder", zoneType.climb, 23.5f, 3, 1, 6);
+		Platform("Ledge High", 23.5f, 28, 5, 4.7f, true);
+
+		Platform("Pool Floor", 30, 36, -2.4f, -6);
+		var water = Area("Pool", zoneType.water, 33, -1.35f, 6, 2.1f);
+		water.splashColour = new Color(0.4f, 0.6f, 0.9f, 0.8f);
+		Platform("Ground B", 36, 60, 0, -6);
+
+		var mill = Make("Windmill", 41, 3);
+		Sprite(mill, 2, 2);
+		var turn = new AnimationClip("Windmill Turn", 2, WrapMode.Loop);
+		var millAnim = mill.AddComponent<Animation>();
+		millAnim.clip = turn;
+		millAnim.playAutomatically = false;
+		var animate = Area("Windmill Zone", zoneType.animate, 41, 1, 2, 2);
+		animate.animObj = new[] { mill };
+		animate.clipText = new[] { "Windmill Turn" };
+		animate.tweenInSpeed = 0.25f;
+		animate.exitBehaviour = zoneExitType.pauseAnim;
+		animate.tweenOutSpeed = 0.25f;
+		Area("Wind", zoneType.force, 46, 1, 4, 2).pushForce = new Vector2(-3, 0);
+		var light = Area("Red Light", zoneType.light, 50.5f, 1, 3, 2);
+		light.zoneLight = LightClassType.Ambient;
+		light.lightColour = new Color(0.9f, 0.4f, 0.4f, 0.5f);
+		Area("Rain", zoneType.environment, 53.5f, 1, 3, 2).environment = EnvironmentType.Rain;
+		var restart = Area("Checkpoint", zoneType.restart, 56, 1, 1, 2);
+		restart.restartPosition = new Vector2(0, -1);
+		Sounds(restart.gameObject, "Checkpoint");
+		Sprite(restart.gameObject, 20, 60).scale = new Vector2(0.02f, 0.02f);
+		var flag = Clips(restart.gameObject, Frames("Flag_Wave", 8));
+		flag.defaultAnimation = flag.animations[0];
+		var music = Area("Level Music", zoneType.music, 58, 1, 1, 2);
+		music.music = new AudioClip("Level Theme", 120);
+		music.musicLoop = true;
+
+		Area("Pit", zoneType.death, 65, -4, 10, 4);
+		Platform("Pit Floor", 60, 70, -5, -6);
+		var lift = Platform("Lift", 61, 63, 0, -0.3f);
+		lift.optimiseForMovement = true;
+		var slide = new AnimationClip("Lift Slide", 8, WrapMode.Loop) { position = t => new Vector3(61 + 8 * Mathf.Clamp01((t < 4 ? t - 0.5f : 7.5f - t) / 3), -0.15f, 0) };
+		var liftAnim = lift.gameObject.AddComponent<Animation>();
+		liftAnim.clip = slide;
+		Platform("Ground C", 70, 112, 0, -6);
+		Pigeon("Pigeon", 72);
+		Pigeon("Golden Pigeon", 73.5f).bonus = true;
+		Area("Spikes", zoneType.hurt, 78, 0.25f, 1, 0.5f);
+		var view = Area("Camera Zone", zoneType.camera, 90, 3, 16, 10);
+		view.zoom = 4;
+		var goal = Area("Goal", zoneType.goal, 106, 1, 1, 2);
+		Sounds(goal.gameObject, "Goal");
+		Platform("Wall Right", 111, 112, 10, 0);
+	}
+
+	/// <summary>
+	/// A cut-scene clip that drives a player by its events: walk right, jump, stop, wave, step on
+	/// to the ledge and hand control back.
+	/// </summary>
+	static AnimationClip CutScene(string player)
+	{
+		var clip = new AnimationClip(player + " Cut Scene", 3, WrapMode.Once);
+		clip.events.AddRange(new (float, string, object)[] { (0.1f, "DPad", action.right), (0.6f, "DPad", action.jump),
+			(0.8f, "DPad", action.stopjump), (1.2f, "DPad", action.stop), (1.3f, "PlayExAnim", player + "_Wave"), (2f, "StopExAnim", player + "_Wave"),
+			(2.1f, "TeleportX", 14f), (2.2f, "StopAnimatingPlayer", null) });
+		return clip;
+	}
+
+	/// <summary>A pigeon to collect: it sits where it is put and flies off when a player comes close.</summary>
+	static Pigeon Pigeon(string name, float x)
+	{
+		var g = Make(name, x, 0);
+		Sprite(g, 40, 40).scale = new Vector2(0.02f, 0.02f);
+		Box(g, 0.8f, 0.8f).center = new Vector3(0, 0.4f, 0);
+		Clips(g, Frames("A_Pigeon_Sit", 6), Frames("A_Pigeon_Walk", 6), Frames("A_Pigeon_Fly", 6), Frames("A_Pigeon_Poof", 8, WrapMode.Once));
+		Sounds(g, "Coo");
+		var p = g.AddComponent<Pigeon>();
+		p.aggroRangeX = 1;
+		p.patrolRange = 0.5f;
+		return p;
+	}
+
+	/// <summary>The in-game buttons in a row from x: pause, play, retry, menu, continue, help, back from help and skip.</summary>
+	static void GameButtons(float x, float y)
+	{
+		foreach (var (name, command) in new[] { ("Pause Button", "pause"), ("Play On Button", "play"), ("Retry Button", "retry"), ("Menu Button", "menu"),
+			("Continue Button", "continue"), ("Help Button", "help"), ("Back Help Button", "backhelp"), ("Skip Button", "skip") })
+		{
+			var g = Touchable(name, x, y, 1.5f, 0.6f);
+			Sounds(g, "Click");
+			g.AddComponent<GameButton>().command = command;
+			x += 2;
+		}
 	}
 
 	static MenuButton Button(string name, float x, float y, string command, string parameter = "", Transform target = null)
@@ -287,13 +497,7 @@ public static class Scenes
 		var text = best.AddComponent<GameDataText>();
 		text.lingoSource = "Menu Lingo Source";
 		text.combinedText = "1,Level_01 score";
-		foreach (var (name, command, x) in new[] { ("Pause Button", "pause", 56f), ("Play On Button", "play", 58f), ("Retry Button", "retry", 60f),
-			("Menu Button", "menu", 62f), ("Continue Button", "continue", 64f), ("Help Button", "help", 66f), ("Back Help Button", "backhelp", 68f), ("Skip Button", "skip", 70f) })
-		{
-			var g = Touchable(name, x, -4.5f, 1.5f, 0.6f);
-			Sounds(g, "Click");
-			g.AddComponent<GameButton>().command = command;
-		}
+		GameButtons(56, -4.5f);
 
 		var music = Make("Default Music");
 		var zone = music.AddComponent<Zone>();

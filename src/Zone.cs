@@ -315,7 +315,6 @@ public class Zone : MonoBehaviour
             body.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
         }
 		
-        collider.isTrigger = true;	
         // These arrays run parallel to animObj, so clipText must be at least as long as animObj.
         anim = new Animation[animObj.Length];
         exAnim = new exSpriteAnimation[animObj.Length];

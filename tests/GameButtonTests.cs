@@ -54,7 +54,7 @@ public class GameButtonTests : SceneTest
 		Game.gameState = GameState.UpdateGoalPanel;
 		PressGameButton.PressGame("continue", "");
 		Seconds(1.5f);
-		Assert.Equal("Menu", Application.loadedLevelName);
+		Assert.Contains("Scene 'Level_02' is missing", log.ToString());
 
 		Host.Load("Level_01");
 		PressGameButton.PressGame("menu", "");

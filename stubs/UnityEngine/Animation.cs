@@ -16,6 +16,8 @@ namespace UnityEngine
 		public float length;
 		public WrapMode wrapMode;
 		public List<(float time, string method, object value)> events = new List<(float, string, object)>();
+		/// <summary>Host hook: the local position the clip puts its object at, by time (a position curve), or null.</summary>
+		public Func<float, Vector3> position;
 		public AnimationClip(string name, float length, WrapMode wrapMode) { this.name = name; this.length = length; this.wrapMode = wrapMode; }
 	}
 
@@ -30,7 +32,8 @@ namespace UnityEngine
 	public sealed class AnimationState : TrackedReference
 	{
 		internal AnimationClip clip;
-		internal bool enabled;
+		/// <summary>Playing; public as a host hook, for the example to show.</summary>
+		public bool enabled;
 		public float time;
 		public float speed = 1;
 		public WrapMode wrapMode;
@@ -93,6 +96,7 @@ namespace UnityEngine
 				else if (s.wrapMode == WrapMode.ClampForever) s.time = s.length;
 				else { s.enabled = false; s.time = 0; }
 			}
+			foreach (var s in States.Where(s => s.enabled && s.clip.position != null)) transform.localPosition = s.clip.position(s.time);
 		}
 
 		void Send(AnimationState s, float from, float to)

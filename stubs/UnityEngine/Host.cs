@@ -76,6 +76,7 @@ namespace UnityEngine
 		static void Frame(float dt)
 		{
 			frameCount++;
+			Graphics.drawn.Clear();
 			Input.NextFrame();
 			unscaledDeltaTime = dt;
 			deltaTime = dt * Time.timeScale;

@@ -30,6 +30,7 @@ namespace UnityEngine
 		public Vector2 mainTextureScale { get; set; } = new Vector2(1, 1);
 		public Shader shader { get; set; }
 		public void SetVector(string propertyName, Vector4 vector) { vectors[propertyName] = vector; }
+		public Vector4 GetVector(string propertyName) { return vectors.TryGetValue(propertyName, out var v) ? v : new Vector4(); }
 
 		internal override Object Copy()
 		{
@@ -152,7 +153,10 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera) { }
+		/// <summary>Host hook: what was drawn this frame (where, with which material).</summary>
+		public static List<(Vector3 position, Material material)> drawn = new List<(Vector3, Material)>();
+
+		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera) { drawn.Add((position, material)); }
 	}
 
 	public static class Resources

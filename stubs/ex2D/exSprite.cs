@@ -13,6 +13,9 @@ public class exPlane : MonoBehaviour
 
 	/// <summary>The unscaled size in world units that Renderer.bounds reports.</summary>
 	internal virtual Vector3 LocalSize() { return new Vector3(1, 1, 0); }
+
+	/// <summary>A disabled sprite is not drawn: its renderer goes off and on with it.</summary>
+	internal override void EnabledChanged() { if (renderer != null) renderer.enabled = enabled; }
 }
 
 public class exSpriteBase : exPlane
