@@ -212,7 +212,7 @@ public static class Scenes
 
 	/// <summary>
 	/// Level_01, left to right: a say zone, a cut-scene that drives Joe, a pass-through platform, a
-	/// step, a ladder to a ledge, a water pool, an animate zone with a windmill, wind, a light, rain,
+	/// step under a beam, a ladder to a ledge, a water pool with an urchin, an animate zone with a windmill, wind, a light, rain,
 	/// a checkpoint with the level music, a pit crossed on a moving platform, pigeons, spikes, a
 	/// camera zone and the goal.
 	/// </summary>
@@ -235,12 +235,14 @@ public static class Scenes
 		cutZone.clipText = new[] { "Joe Cut Scene", "Jim Cut Scene" };
 		Platform("Ledge Low", 12, 16, 2, 1.7f, true);
 		Platform("Step", 18, 20, 1, 0);
+		Platform("Beam", 18, 20, 3.5f, 3.2f);
 		Area("Ladder", zoneType.climb, 23.5f, 3, 1, 6);
 		Platform("Ledge High", 23.5f, 28, 5, 4.7f, true);
 
 		Platform("Pool Floor", 30, 36, -2.4f, -6);
 		var water = Area("Pool", zoneType.water, 33, -1.35f, 6, 2.1f);
 		water.splashColour = new Color(0.4f, 0.6f, 0.9f, 0.8f);
+		Area("Urchin", zoneType.hurt, 33, -2.2f, 0.6f, 0.4f);
 		Platform("Ground B", 36, 60, 0, -6);
 
 		var mill = Make("Windmill", 41, 3);

@@ -40,6 +40,30 @@ public abstract class SceneTest : IDisposable
 		Start(scene);
 	}
 
+	/// <summary>Starts Level_01 with the character chosen as the menu saves it.</summary>
+	protected static void Level(string character = "Joe")
+	{
+		GameData.SetCharacter(character);
+		Start("Level_01");
+	}
+
+	/// <summary>Runs example commands ("hold right", "frames 30", "place Joe 10 0", ...).</summary>
+	protected static void Play(params string[] commands) { foreach (var c in commands) Program.Run(c); }
+
+	protected static Player Joe { get { return Player.joeScript; } }
+	protected static Player Jim { get { return Player.jimScript; } }
+	protected static string Clip(Component c)
+	{
+		var state = c.GetComponent<exSpriteAnimation>().GetCurrentAnimation();
+		return state == null ? null : state.name;
+	}
+
+	/// <summary>The live particles of a type.</summary>
+	protected static ParticleFXClass[] Particles(ParticleType type)
+	{
+		return System.Array.FindAll(ParticleFX.script.part, p => p.used && p.type == type);
+	}
+
 	protected static GameObject Obj(string name) { return GameObject.Find(name); }
 	protected static T Get<T>(string name) where T : Component { return Obj(name).GetComponent<T>(); }
 	protected static void Click(string name) { Program.Click(Obj(name)); }

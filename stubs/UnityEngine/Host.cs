@@ -63,12 +63,12 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Frame(dt);
 		}
 
-		/// <summary>Forgets every scene object, timer and the clock (a fresh start for a test).</summary>
+		/// <summary>Forgets every scene object, timer, the clock and the random sequence (a fresh start for a test).</summary>
 		public static void Clear()
 		{
 			foreach (var o in all) o.destroyed = true;
 			all.Clear(); objects.Clear(); behaviours.Clear(); advancing.Clear(); invokes.Clear(); Physics.overlaps.Clear();
-			time = 0; frameCount = 0; errors = 0; pendingLevel = null; Time.timeScale = 1;
+			time = 0; frameCount = 0; errors = 0; pendingLevel = null; Time.timeScale = 1; Random.source = new System.Random(1);
 			Input.Clear();
 			Application.loadedLevelName = "";
 		}

@@ -110,10 +110,12 @@ namespace UnityEngine
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
+		/// <summary>A deactivated collider's trigger contacts end without OnTriggerExit.</summary>
 		public void SetActive(bool value)
 		{
 			active = value;
 			if (value) Host.WakeTree(this);
+			else Physics.overlaps.RemoveWhere(p => !p.Item1.Live || !p.Item2.Live);
 		}
 
 		public Collider collider { get { return GetComponent<Collider>(); } }
