@@ -126,14 +126,43 @@ public static class Program
 				var clip = p.GetComponent<exSpriteAnimation>().GetCurrentAnimation();
 				Console.WriteLine(p.name + (p.enabled ? "" : " (hidden)") + " at " + p.trans.position + " state " + p.state + " clip " + (clip == null ? "none" : clip.name)
 					+ " facing " + (p.sprite.scale.x < 0 ? "left" : "right") + " lives " + p.lives + " score " + p.score + " pigeons " + p.collectedPigeons + " powerup " + p.powerup
-					+ " colour " + F(p.sprite.color.r) + "," + F(p.sprite.color.g) + "," + F(p.sprite.color.b) + "," + F(p.sprite.color.a));
+					+ (p.powerup == powerupType.none ? "" : " " + F(p.powerupTime)) + (p.clock.obj.activeSelf ? " clock" : "") + " colour " + F(p.sprite.color.r) + "," + F(p.sprite.color.g) + "," + F(p.sprite.color.b) + "," + F(p.sprite.color.a));
 			}
+		foreach (var e in UnityEngine.Object.FindObjectsOfType(typeof(BaseAI)).Cast<BaseAI>())
+			if (e.trans) Console.WriteLine(e.type + " " + e.name + (e.enabled ? "" : " (asleep)") + " at " + e.trans.position + " state " + e.state + " health " + e.health);
 		var clips = UnityEngine.Object.FindObjectsOfType(typeof(Animation)).Cast<Animation>().SelectMany(a => a.Cast<AnimationState>()
 			.Where(st => st.enabled && a.enabled).Select(st => a.name + " " + st.name + " speed " + F(st.speed)))
 			.Concat(UnityEngine.Object.FindObjectsOfType(typeof(Zone)).Cast<Zone>().Where(z => z.flagAnim && z.flagAnim.IsPlaying()).Select(z => z.name + " " + z.flagAnim.GetCurrentAnimation().name)).ToArray();
 		if (clips.Length > 0) Console.WriteLine("animating: " + string.Join(", ", clips));
 		foreach (var (at, m) in Graphics.drawn.Where(d => d.material.shader && d.material.shader.name == "2D Shadow"))
 			Console.WriteLine("shadow at " + at + " alpha " + F(m.GetVector("_data").y));
+		var fx = new List<string>();
+		foreach (var t in UnityEngine.Object.FindObjectsOfType(typeof(TrailClass)).Cast<TrailClass>())
+			fx.Add(t.name + " trail " + UnityEngine.Object.FindObjectsOfType(typeof(MeshRenderer)).Cast<MeshRenderer>().Count(r => r.name == t.name + " trail" && r.enabled));
+		foreach (var r in UnityEngine.Object.FindObjectsOfType(typeof(Ripple)).Cast<Ripple>())
+			fx.Add(r.name + (Ripple.rendered ? " rippling" : " still"));
+		foreach (var u in UnityEngine.Object.FindObjectsOfType(typeof(UVScroller)).Cast<UVScroller>())
+			fx.Add(u.name + " offset " + F(u.renderer.sharedMaterial.mainTextureOffset.x) + "," + F(u.renderer.sharedMaterial.mainTextureOffset.y));
+		foreach (var v in UnityEngine.Object.FindObjectsOfType(typeof(VertexColourAdjust)).Cast<VertexColourAdjust>())
+			fx.Add(v.name + " colours " + string.Join(" ", v.GetComponent<MeshFilter>().mesh.colors.Select(c => F(c.r) + "," + F(c.g) + "," + F(c.b)).Distinct()));
+		foreach (var t in UnityEngine.Object.FindObjectsOfType(typeof(SimpleTransform)).Cast<SimpleTransform>())
+			fx.Add(t.name + " angle " + F(t.transform.eulerAngles.z));
+		foreach (var p in UnityEngine.Object.FindObjectsOfType(typeof(PercentagePosition)).Cast<PercentagePosition>())
+			fx.Add(p.name + " at " + p.transform.localPosition);
+		foreach (var p in UnityEngine.Object.FindObjectsOfType(typeof(PercentageScale)).Cast<PercentageScale>())
+			fx.Add(p.name + " scale " + p.transform.localScale);
+		if (CameraManager.script && (CameraManager.script.shakeSpeed.x != 0 || CameraManager.script.shakeSpeed.y != 0))
+			fx.Add("camera shake " + F(CameraManager.script.shakeSpeed.x) + "," + F(CameraManager.script.shakeSpeed.y) + " roll " + F(CameraManager.script.rollSpeed));
+		if (fx.Count > 0) Console.WriteLine("effects: " + string.Join(", ", fx));
+		var pickups = UnityEngine.Resources.FindObjectsOfTypeAll(typeof(Powerup)).Cast<Powerup>().Select(u => u.name + " " + (!u.gameObject.activeSelf ? "hidden"
+			: u.gameObject.layer == Layer.PICKUP ? "shown" : "regrowing " + F(u.GetComponent<exSprite>().scale.x / 0.04f)))
+			.Concat(UnityEngine.Resources.FindObjectsOfTypeAll(typeof(Oilcan)).Cast<Oilcan>().Select(c => c.name + (c.gameObject.activeSelf ? " shown" : " hidden"))).ToArray();
+		if (pickups.Length > 0 && Game.script)
+		{
+			var st = Game.script.stats;
+			Console.WriteLine("pickups: " + string.Join(", ", pickups));
+			Console.WriteLine("stats: pigeons " + st.pigeons + " golden " + st.goldenpigeons + " powerups " + st.powerups + " oilcans " + st.oilcans);
+		}
 		if (EscapingPigeon.pigeon != null && EscapingPigeon.pigeon.Any(e => e && e.gameObject.activeSelf))
 			Console.WriteLine("escaping pigeons: " + EscapingPigeon.pigeon.Count(e => e && e.gameObject.activeSelf));
 		if (ParticleFX.script && ParticleFX.script.part != null)

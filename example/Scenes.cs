@@ -12,6 +12,7 @@ public static class Scenes
 		Host.Register("Splash", Splash);
 		Host.Register("Menu", Menu);
 		Host.Register("Level_01", Level01);
+		Host.Register("Level_02", Level02);
 	}
 
 	static GameObject Make(string name, float x = 0, float y = 0, float z = 0, Transform parent = null)
@@ -167,7 +168,8 @@ public static class Scenes
 		cut.clip = cutScene;
 		var clock = Make(name + " Clock", x, 2);
 		Sprite(clock, 30, 30).scale = new Vector2(0.02f, 0.02f);
-		Clips(clock, Frames(name + " Clock Tick", 12));
+		// Nine frames a second long: played at 9 / length, it runs for the power-up's length.
+		Clips(clock, new exSpriteAnimClip("PowerupClock", 9, 1, WrapMode.ClampForever));
 		return g.AddComponent<Player>();
 	}
 
@@ -181,6 +183,9 @@ public static class Scenes
 		var game = Core("Splash", "Wrench", "Hit", "Rocket", "Explosion", "Can", "Pigeon", "Oilcan");
 		game.nextLevel = nextLevel;
 		game.gameObject.AddComponent<ParticleFX>();
+		game.powerupLingo = Make("Powerup Lingo Source").AddComponent<LingoSource>();
+		game.powerupLingo.items = new[] { "Power-up over", "Extra life!", "Wrenches!", "Invulnerable!", "Slow motion!", "", "Bombs!", "", "", "",
+			"", "", "", "", "", "", "", "", "", "" };
 		// The GUI camera looks at the in-game buttons, away from the level.
 		GameObject.Find("GUI Camera").transform.position = new Vector3(0, 1000, -10);
 		GameButtons(-7, 995.5f);
@@ -288,6 +293,94 @@ public static class Scenes
 		var goal = Area("Goal", zoneType.goal, 106, 1, 1, 2);
 		Sounds(goal.gameObject, "Goal");
 		Platform("Wall Right", 111, 112, 10, 0);
+	}
+
+	static Powerup Pickup(string name, powerupType type, float x, float y, float duration = 8)
+	{
+		var g = Make(name, x, y);
+		g.layer = Layer.PICKUP;
+		Sprite(g, 20, 20).scale = new Vector2(0.04f, 0.04f);
+		Box(g, 0.8f, 0.8f);
+		Sounds(g, "Powerup");
+		var p = g.AddComponent<Powerup>();
+		p.powerup = type;
+		p.duration = duration;
+		return p;
+	}
+
+	/// <summary>An object drawn with a quad mesh of its own and a material, as the effects need.</summary>
+	static GameObject Quad(string name, float x, float y)
+	{
+		var g = Make(name, x, y);
+		g.AddComponent<MeshFilter>().mesh = Utility.CreateQuadMesh();
+		g.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+		return g;
+	}
+
+	/// <summary>
+	/// Level_02, left to right: oil cans, an extra life, the wrenches with crates and pigeons to
+	/// throw at, the bombs, a shield before spikes, a slow-motion hourglass that regrows, and the
+	/// scenery effects: a ghost with a trail, a rippling pond, a humming generator, a conveyor, a
+	/// tinted sign, a fan, the GUI's screen-relative panels, and the goal.
+	/// </summary>
+	public static void Level02()
+	{
+		LevelCommon("Level_03");
+		Platform("Wall Left", -4, -3, 10, 0);
+		Platform("Ground", -4, 90, 0, -6);
+		for (int i = 0; i < 3; i++)
+		{
+			var can = Make("Oil Can " + (i + 1), 3 + i, 0.5f);
+			Sprite(can, 20, 30).scale = new Vector2(0.02f, 0.02f);
+			Box(can, 0.5f, 0.6f);
+			can.AddComponent<Oilcan>();
+		}
+		Pickup("Extra Life", powerupType.life, 8, 0.5f);
+		Pickup("Wrench Box", powerupType.shoot, 12, 0.5f);
+		Platform("Crate", 18, 19, 1, 0);
+		Pigeon("Pigeon", 22);
+		Pigeon("Pigeon", 23.5f);
+		Pickup("Bomb Box", powerupType.bomb, 28, 0.5f);
+		Platform("Crate Stack", 34, 35, 2, 0);
+		Pickup("Shield", powerupType.invunerable, 40, 0.5f, 6);
+		Area("Spikes", zoneType.hurt, 44, 0.25f, 2, 0.5f);
+		var hourglass = Pickup("Hourglass", powerupType.slow, 50, 0.5f);
+		hourglass.respawn = true;
+		hourglass.respawnTime = 3;
+		hourglass.score = 50;
+
+		var ghost = Quad("Ghost", 56, 1.5f);
+		var trail = ghost.AddComponent<TrailClass>();
+		trail.type = TrailType.Static;
+		trail.stickyFrames = true;
+		trail.amount = 3;
+		trail.updateDistance = 0.5f;
+		var drift = new AnimationClip("Ghost Drift", 4, WrapMode.Loop) { position = t => new Vector3(56 + 2 * (float)System.Math.Sin(t * System.Math.PI / 2), 1.5f, 0) };
+		ghost.AddComponent<Animation>().clip = drift;
+		Quad("Pond", 60, -0.1f).AddComponent<Ripple>();
+		var generator = Make("Generator", 64, 1);
+		var rumble = generator.AddComponent<Rumble>();
+		rumble.shake = new Vector3(0.2f, 0.5f, 0);
+		rumble.roll = 1;
+		Quad("Conveyor", 68, 0.1f).AddComponent<UVScroller>().speed = new Vector2(0.5f, 0);
+		Quad("Sign", 72, 2).AddComponent<VertexColourAdjust>().colour = new Color(0.8f, 0.6f, 0.2f, 0.5f);
+		var fan = Make("Fan", 76, 3);
+		Sprite(fan, 40, 40).scale = new Vector2(0.04f, 0.04f);
+		fan.AddComponent<SimpleTransform>().speed = 90;
+		var scenery = Make("Scenery Animations");
+		scenery.AddComponent<ResetAnims>();
+		var gui = GameObject.Find("GUI Camera").transform;
+		var score = Make("Score Panel", 0, 0, 0, gui);
+		Sprite(score, 4, 1);
+		score.AddComponent<PercentagePosition>().position = new Vector3(-0.4f, 0.45f, 1);
+		var help = Make("Help Backdrop", 0, 1000, 2, gui);
+		Sprite(help, 16, 9);
+		var fill = help.AddComponent<PercentageScale>();
+		fill.behaviour = PercentageBehaviour.ScreenAspect;
+		fill.scale = new Vector2(1, 1);
+		var goal = Area("Goal", zoneType.goal, 86, 1, 1, 2);
+		Sounds(goal.gameObject, "Goal");
+		Platform("Wall Right", 89, 90, 10, 0);
 	}
 
 	/// <summary>
@@ -403,6 +496,11 @@ public static class Scenes
 		var jim = Button("Jim Button", 0, 1, "select character", "Jim");
 		var both = Button("Both Button", 3, 1, "select character", "Both");
 		var optionsButton = Button("Options Button", 0, 0, "", "", options);
+		var open = options.gameObject.AddComponent<Animation>();
+		open.clip = new AnimationClip("Options Panel Open", 0.5f, WrapMode.Once);
+		open.playAutomatically = false;
+		optionsButton.resetTargetAnimations = true;
+		optionsButton.resetDelay = 0.6f;
 		var ping = Button("Ping Button", 0, -1, "ping");
 		var social = Button("Game Center Button", 0, -2, "gamecenter");
 		var quit = Button("Quit Button", 0, -3, "quit");

@@ -72,7 +72,8 @@ public class Game : MonoBehaviour
 			ResetLevel();
 		}
 
-		Time.timeScale = slowMo ? 0.25f : 1;
+		// Slow motion, for a boss's end or while a player holds the slow power-up.
+		Time.timeScale = slowMo || Slowed(Player.joeScript) || Slowed(Player.jimScript) ? 0.25f : 1;
 		flash -= Settings.flashSpeed * Engine.dt2;
 		if (flash < 0)
 			flash = 0;
@@ -111,6 +112,11 @@ public class Game : MonoBehaviour
 
 		if (EscapingPigeon.pigeon != null)
 			EscapingPigeon.UpdatePigeons();
+	}
+
+	static bool Slowed(Player p)
+	{
+		return p && p.powerup == powerupType.slow;
 	}
 
 	/// <summary>

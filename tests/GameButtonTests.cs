@@ -54,7 +54,7 @@ public class GameButtonTests : SceneTest
 		Game.gameState = GameState.UpdateGoalPanel;
 		PressGameButton.PressGame("continue", "");
 		Seconds(1.5f);
-		Assert.Contains("Scene 'Level_02' is missing", log.ToString());
+		Assert.Equal("Level_02", Application.loadedLevelName);
 
 		Host.Load("Level_01");
 		PressGameButton.PressGame("menu", "");

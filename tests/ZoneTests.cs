@@ -74,7 +74,7 @@ public class ZoneTests : SceneTest
 		Assert.Equal(1, GameData.GetInt("Level_02"));
 		Click("Continue Button");
 		Seconds(1.5f);
-		Assert.Contains("Scene 'Level_02' is missing", log.ToString());
+		Assert.Equal("Level_02", Application.loadedLevelName);
 
 		Level();
 		Joe.score = 100;
