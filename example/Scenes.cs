@@ -13,6 +13,7 @@ public static class Scenes
 		Host.Register("Menu", Menu);
 		Host.Register("Level_01", Level01);
 		Host.Register("Level_02", Level02);
+		Host.Register("Level_03", Level03);
 	}
 
 	static GameObject Make(string name, float x = 0, float y = 0, float z = 0, Transform parent = null)
@@ -381,6 +382,119 @@ public static class Scenes
 		var goal = Area("Goal", zoneType.goal, 86, 1, 1, 2);
 		Sounds(goal.gameObject, "Goal");
 		Platform("Wall Right", 89, 90, 10, 0);
+	}
+
+	/// <summary>A clip with events at frames: (frame, method) pairs.</summary>
+	static exSpriteAnimClip Frames(string name, int frames, WrapMode mode, params (int, string)[] events)
+	{
+		var clip = Frames(name, frames, mode);
+		foreach (var (frame, method) in events) clip.events.Add((frame, method, null));
+		return clip;
+	}
+
+	/// <summary>
+	/// An enemy: its sprite and box (w wide, h high, standing on its feet), its clips, its sounds,
+	/// a shadow, a speech bubble speaking the enemies' lines, and the script.
+	/// </summary>
+	static T Enemy<T>(string name, float x, float y, float w, float h, string[] sounds, params exSpriteAnimClip[] clips) where T : BaseAI
+	{
+		var g = Make(name, x, y);
+		Sprite(g, w * 50, h * 50).scale = new Vector2(0.02f, 0.02f);
+		Box(g, w, h).center = new Vector3(0, h / 2, 0);
+		g.AddComponent<MeshFilter>().mesh = new Mesh();
+		g.renderer.sharedMaterial = new Material();
+		Clips(g, clips);
+		Sounds(g, sounds);
+		g.AddComponent<ShadowClass>().type = ShadowType.Manual;
+		g.AddComponent<LingoSay>();
+		var e = g.AddComponent<T>();
+		e.lingoSource = "Enemy Lingo Source";
+		return e;
+	}
+
+	static BikerHeavy BikerHeavy(float x)
+	{
+		return Enemy<BikerHeavy>("Biker Heavy", x, 0, 2, 2.2f, new[] { "Biker Hit", "Stomp" },
+			Frames("Biker Heavy Idle", 8), Frames("Biker Heavy Walk", 8, WrapMode.Loop, (2, "Vibrate"), (6, "Vibrate")),
+			Frames("Biker Heavy Hurt", 6, WrapMode.Once), Frames("Biker Heavy Attack", 16, WrapMode.Once, (10, "Earthquake")),
+			Frames("Biker Heavy Death", 10, WrapMode.ClampForever));
+	}
+
+	static BikerMedium BikerMedium(float x)
+	{
+		return Enemy<BikerMedium>("Biker Medium", x, 0, 1.1f, 1.84f, new[] { "Biker Hit", "Swing", "Punch" },
+			Frames("Biker Medium Idle 1", 20, WrapMode.Once), Frames("Biker Medium Idle 2", 20, WrapMode.Once), Frames("Biker Medium Run", 8),
+			Frames("Biker Medium Attack", 10, WrapMode.Once), Frames("Biker Medium Hurt", 6, WrapMode.Once), Frames("Biker Medium Death", 10, WrapMode.ClampForever));
+	}
+
+	static BikerMini BikerMini(float x)
+	{
+		return Enemy<BikerMini>("Biker Mini", x, 0, 1.2f, 1, new[] { "Biker Hit" },
+			Frames("Biker Mini Idle", 20, WrapMode.Once, (12, "Alert")), Frames("Biker Mini Run", 8), Frames("Biker Mini Shoot", 10, WrapMode.Once, (5, "Shoot")),
+			Frames("Biker Mini Hurt", 6, WrapMode.Once), Frames("Biker Mini Death", 10, WrapMode.ClampForever));
+	}
+
+	static CopHeavy CopHeavy(float x)
+	{
+		return Enemy<CopHeavy>("Cop Heavy", x, 0, 1.6f, 2, new[] { "Cop Hit", "Effort", "Shout", "Baton" },
+			Frames("A_HeavyCop_Idle1", 20, WrapMode.Once, (10, "Alert"), (16, "DefendAir")), Frames("A_HeavyCop_Idle2", 20, WrapMode.Once, (10, "Alert")),
+			Frames("A_HeavyCop_Walk", 8), Frames("A_HeavyCop_Attack1", 16, WrapMode.Once), Frames("A_HeavyCop_Attack2", 12, WrapMode.Once),
+			Frames("A_HeavyCop_DefendAir", 8, WrapMode.Once), Frames("A_HeavyCop_DefendGround", 8, WrapMode.Once), Frames("A_HeavyCop_Hurt", 6, WrapMode.Once),
+			Frames("A_HeavyCop_Death", 10, WrapMode.ClampForever));
+	}
+
+	static CopMini CopMini(string name, float x)
+	{
+		return Enemy<CopMini>(name, x, 0, 1, 1.6f, new[] { "Cop Hit" },
+			Frames("A_Cop_Idle", 20, WrapMode.Once, (12, "Alert")), Frames("A_Cop_Run", 8), Frames("A_Cop_Shoot", 10, WrapMode.Once, (5, "Shoot")),
+			Frames("A_Cop_Hurt", 6, WrapMode.Once), Frames("A_Cop_Death", 10, WrapMode.ClampForever));
+	}
+
+	static CopTeargas CopTeargas(float x)
+	{
+		return Enemy<CopTeargas>("Cop Teargas", x, 0, 0.6f, 1.8f, new[] { "Can Throw", "Thud" },
+			Frames("A_Cop_Teargas_Idle", 8), Frames("A_Cop_Teargas_Hurt", 6, WrapMode.Once), Frames("A_Cop_Teargas_Shoot", 12, WrapMode.Once, (8, "Shoot")),
+			Frames("A_Cop_Teargas_Death", 10, WrapMode.ClampForever));
+	}
+
+	static Dog Dog(float x)
+	{
+		return Enemy<Dog>("Dog", x, 0, 1.2f, 1, new[] { "Dog Hit", "Bite" },
+			Frames("A_Dog_Idle", 8), Frames("A_Dog_Walk", 8), Frames("A_Dog_Run", 6), Frames("A_Dog_Attack", 8, WrapMode.Once),
+			Frames("A_Dog_Stomped", 8, WrapMode.ClampForever));
+	}
+
+	/// <summary>
+	/// Level_03, left to right: the wrenches, a dog, a knife-throwing mini biker, a shooting mini
+	/// cop, a charging biker, a tear-gas cop, a heavy cop below a ledge, the bombs and a heavy biker,
+	/// then a dog with a mini biker together, a mini cop that respawns, and the goal.
+	/// </summary>
+	public static void Level03()
+	{
+		LevelCommon("Level_04");
+		var lingo = Make("Enemy Lingo Source").AddComponent<LingoSource>();
+		lingo.items = new[] { "Nice day.", "Hmm.", "Quiet round here.", "Get 'em!", "Hey you!", "Stop right there!", "Come here!", "You again!",
+			"Take that!", "Ow!", "Ouch!", "Hey!", "Argh...", "Not fair...", "Ugh...", "Smash!", "Crush!", "", "", "" };
+		Platform("Wall Left", -4, -3, 10, 0);
+		Platform("Ground", -4, 205, 0, -6);
+		Pickup("Wrench Box", powerupType.shoot, 5, 0.5f, 60);
+		var dog = Dog(14);
+		dog.patrolRange = 3;
+		dog.leash = true;
+		BikerMini(34).aggroRangeX = 6;
+		CopMini("Cop Mini", 54).aggroRangeX = 6;
+		BikerMedium(74);
+		CopTeargas(94).aggroRangeX = 7;
+		Platform("Ledge", 110, 116, 2.5f, 2.2f, true);
+		CopHeavy(114).aggroRangeY = 3;
+		Pickup("Bomb Box", powerupType.bomb, 122, 0.5f, 30);
+		BikerHeavy(134).aggroRangeX = 6;
+		Dog(156);
+		BikerMini(160);
+		CopMini("Cop Mini Respawning", 180).respawn = true;
+		var goal = Area("Goal", zoneType.goal, 200, 1, 1, 2);
+		Sounds(goal.gameObject, "Goal");
+		Platform("Wall Right", 204, 205, 10, 0);
 	}
 
 	/// <summary>

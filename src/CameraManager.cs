@@ -83,10 +83,14 @@ public class CameraManager : MonoBehaviour
 
 	/// <summary>
 	/// Ends a scripted move and puts the camera on the players at once, or on the restart point
-	/// when there are none.
+	/// when there are none. The cull volume goes off until just after the enemies that the reset
+	/// puts to sleep a second later are asleep; switched on again, it wakes those in view.
 	/// </summary>
 	public virtual void SetupCamera()
 	{
+		uCollider.enabled = false;
+		CancelInvoke("Cull");
+		Invoke("Cull", 1.1f);
 		animating = false;
 		Vector3 p = Render.script.trans.position;
 		Vector2 t;
@@ -95,6 +99,11 @@ public class CameraManager : MonoBehaviour
 		p.x = t.x;
 		p.y = t.y;
 		Render.script.trans.position = p;
+	}
+
+	void Cull()
+	{
+		uCollider.enabled = true;
 	}
 
 	bool Target(out Vector2 t)

@@ -336,6 +336,7 @@ public class CopHeavy : BaseAI
 		SetState(StateType.Attack2);	
 		sound.PlaySound (2,trans.position);
 		FacePlayer ();
+		MoveTo (trans.position.x + 8 * facing, 8);
 		vel.y = 8;
 	}
 	

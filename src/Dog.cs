@@ -102,13 +102,13 @@ public class Dog : BaseAI {
         // A leashed dog is clamped to startPos.x plus or minus patrolRange; the clamp is treated
         // as hitting a wall on that side so the wall branch below reacts to it.
         if(leash) {
-            if(trans.position.x < startPos.x-patrolRange) {
-                trans.position = new Vector3(startPos.x-patrolRange, trans.position.y, trans.position.z);
+            if(tp.x < startPos.x-patrolRange) {
+                tp = new Vector3(startPos.x-patrolRange, tp.y, tp.z);
                 atTarget       = true;
                 wallCollision  = -1;
             }
-            if(trans.position.x > startPos.x+patrolRange) {
-                trans.position = new Vector3(startPos.x+patrolRange, trans.position.y, trans.position.z);
+            if(tp.x > startPos.x+patrolRange) {
+                tp = new Vector3(startPos.x+patrolRange, tp.y, tp.z);
                 atTarget       = true;
                 wallCollision  = 1;
             }
