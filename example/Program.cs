@@ -129,7 +129,14 @@ public static class Program
 					+ (p.powerup == powerupType.none ? "" : " " + F(p.powerupTime)) + (p.clock.obj.activeSelf ? " clock" : "") + " colour " + F(p.sprite.color.r) + "," + F(p.sprite.color.g) + "," + F(p.sprite.color.b) + "," + F(p.sprite.color.a));
 			}
 		foreach (var e in UnityEngine.Object.FindObjectsOfType(typeof(BaseAI)).Cast<BaseAI>())
-			if (e.trans) Console.WriteLine(e.type + " " + e.name + (e.enabled ? "" : " (asleep)") + " at " + e.trans.position + " state " + e.state + " health " + e.health);
+		{
+			// A class with a state enum of its own (the ninjas, the bosses) shows that one.
+			var own = e.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)
+				.FirstOrDefault(f => f.FieldType.IsEnum && f.FieldType.Name.EndsWith("State"));
+			if (e.trans) Console.WriteLine(e.type + " " + e.name + (e.enabled ? "" : " (asleep)") + " at " + e.trans.position + " state " + (own == null ? e.state : own.GetValue(e)) + " health " + e.health);
+		}
+		foreach (var c in UnityEngine.Object.FindObjectsOfType(typeof(Chopper)).Cast<Chopper>())
+			Console.WriteLine("Chopper at " + c.transform.position + " tilt " + F(c.transform.eulerAngles.z) + " aim " + F(c.bazooka.eulerAngles.z));
 		var clips = UnityEngine.Object.FindObjectsOfType(typeof(Animation)).Cast<Animation>().SelectMany(a => a.Cast<AnimationState>()
 			.Where(st => st.enabled && a.enabled).Select(st => a.name + " " + st.name + " speed " + F(st.speed)))
 			.Concat(UnityEngine.Object.FindObjectsOfType(typeof(Zone)).Cast<Zone>().Where(z => z.flagAnim && z.flagAnim.IsPlaying()).Select(z => z.name + " " + z.flagAnim.GetCurrentAnimation().name)).ToArray();

@@ -14,6 +14,7 @@ public static class Scenes
 		Host.Register("Level_01", Level01);
 		Host.Register("Level_02", Level02);
 		Host.Register("Level_03", Level03);
+		Host.Register("Level_04", Level04);
 	}
 
 	static GameObject Make(string name, float x = 0, float y = 0, float z = 0, Transform parent = null)
@@ -392,6 +393,14 @@ public static class Scenes
 		return clip;
 	}
 
+	/// <summary>A clip with events that pass a value: (frame, method, value).</summary>
+	static exSpriteAnimClip Frames(string name, int frames, WrapMode mode, params (int, string, object)[] events)
+	{
+		var clip = Frames(name, frames, mode);
+		clip.events.AddRange(events);
+		return clip;
+	}
+
 	/// <summary>
 	/// An enemy: its sprite and box (w wide, h high, standing on its feet), its clips, its sounds,
 	/// a shadow, a speech bubble speaking the enemies' lines, and the script.
@@ -495,6 +504,67 @@ public static class Scenes
 		var goal = Area("Goal", zoneType.goal, 200, 1, 1, 2);
 		Sounds(goal.gameObject, "Goal");
 		Platform("Wall Right", 204, 205, 10, 0);
+	}
+
+	/// <summary>
+	/// Level_04, left to right: the wrenches, a cloaking hitman, a brawling mafioso, a small mafioso
+	/// under a ledge, a sword ninja under a higher ledge, a star-throwing ninja, pigeons, a rat, a
+	/// tommy-gunner, a helicopter with a bazooka, and the goal.
+	/// </summary>
+	public static void Level04()
+	{
+		LevelCommon("Level_05");
+		var lingo = Make("Enemy Lingo Source").AddComponent<LingoSource>();
+		lingo.items = new[] { "Nice day.", "Hmm.", "Quiet round here.", "Get 'em!", "Hey you!", "Stop right there!", "Come here!", "You again!",
+			"Take that!", "Ow!", "Ouch!", "Hey!", "Argh...", "Not fair...", "Ugh...", "Smash!", "Crush!", "", "", "" };
+		Platform("Wall Left", -4, -3, 10, 0);
+		Platform("Ground", -4, 195, 0, -6);
+		Pickup("Wrench Box", powerupType.shoot, 5, 0.5f, 60);
+		Enemy<Hitman>("Hitman", 16, 0, 1, 1.8f, new[] { "Hitman Hit", "Thud", "Shot" },
+			Frames("Hitman idle faded 1", 20, WrapMode.Once), Frames("Hitman idle faded 2", 20, WrapMode.Once),
+			Frames("Hitman idle fade in", 20, WrapMode.Once, (18, "SetCloak", (object)false)), Frames("Hitman idle fade out", 20, WrapMode.Once, (2, "SetCloak", (object)true)),
+			Frames("Hitman idle fade out fast", 10, WrapMode.Once, (1, "SetCloak", (object)true)), Frames("Hitman shoot", 12, WrapMode.Once, (6, "Shoot", null)),
+			Frames("Hitman death", 12, WrapMode.ClampForever, (10, "Vibrate", null))).aggroRangeX = 8;
+		Enemy<MafiaMedium>("Mafia Medium", 36, 0, 1.24f, 1.3f, new[] { "Mafia Hit", "Slam" },
+			Frames("A_Mafia_Medium_Idle", 8), Frames("A_Mafia_Medium_Run", 8), Frames("A_Mafia_Medium_Hit_01", 10, WrapMode.Once),
+			Frames("A_Mafia_Medium_Hit_02", 16, WrapMode.Once, (10, "Earthquake")), Frames("A_Mafia_Medium_Hit_03", 10, WrapMode.Once),
+			Frames("A_Mafia_Medium_Daze", 10, WrapMode.Once), Frames("A_Mafia_Medium_Death", 10, WrapMode.ClampForever));
+		Platform("Low Ledge", 54, 58, 2.5f, 2.2f, true);
+		Enemy<MafiaSmall>("Mafia Small", 56, 0, 1, 1.4f, new[] { "Mafia Hit", "Mafia", "EnemyAttack" },
+			Frames("A_MafiaSmall_Idle01", 20, WrapMode.Once), Frames("A_MafiaSmall_Idle02", 20, WrapMode.Once), Frames("A_MafiaSmall_Walk", 8),
+			Frames("A_MafiaSmall_Run", 8), Frames("A_MafiaSmall_Skid", 6, WrapMode.Once), Frames("A_MafiaSmall_Hit", 10, WrapMode.Once),
+			Frames("A_MafiaSmall_Uppercut", 14, WrapMode.Once), Frames("A_MafiaSmall_Daze", 10, WrapMode.Once), Frames("A_MafiaSmall_Death", 10, WrapMode.ClampForever)).aggroRangeY = 4;
+		Platform("High Ledge", 73, 79, 3, 2.7f, true);
+		Enemy<MediumNinja>("Medium Ninja", 76, 0, 1.25f, 1.6f, new[] { "Ninja Hit", "EnemyAttack" },
+			Frames("Medium ninja idle", 8), Frames("Medium ninja run", 8), Frames("Medium ninja attack 1", 10, WrapMode.Once),
+			Frames("Medium ninja attack 2", 12, WrapMode.Once), Frames("Medium ninja hurt", 6, WrapMode.Once), Frames("Medium ninja death", 10, WrapMode.ClampForever)).aggroRangeY = 5;
+		var ninja = Enemy<SmallNinja>("Small Ninja", 96, 0, 1.25f, 1.4f, new[] { "Ninja Hit" },
+			Frames("Small ninja idle", 8), Frames("Small ninja attack", 14, WrapMode.Once, (6, "ThrowStar")), Frames("Small ninja death", 10, WrapMode.ClampForever));
+		ninja.aggroRangeX = 8;
+		var star = Make("Shuriken", 96, 1, 0, ninja.transform);
+		Sprite(star, 20, 20).scale = new Vector2(0.02f, 0.02f);
+		Box(star, 0.4f, 0.4f).isTrigger = true;
+		ninja.star = star.AddComponent<SmallNinjaStar>();
+		Pigeon("Pigeon", 110);
+		Pigeon("Pigeon", 111.5f);
+		Pigeon("Golden Pigeon", 113).bonus = true;
+		var rat = Enemy<Rat>("Rat", 126, 0, 1.2f, 1.1f, new[] { "Rat Hit" },
+			Frames("A_SmallRat_Idle", 8), Frames("A_SmallRat_Run", 6), Frames("A_SmallRat_Spot", 10, WrapMode.Once), Frames("A_SmallRat_Stomp", 8, WrapMode.ClampForever));
+		rat.leash = true;
+		rat.patrolRange = 4;
+		Enemy<Tommy>("Tommy", 146, 0, 1.2f, 1.8f, new[] { "Tommy Hit", "Tommy Gun" },
+			Frames("Tommy idle", 8), Frames("Tommy run", 8), Frames("Tommy shoot", 12, WrapMode.Once, (2, "Shoot"), (5, "Shoot"), (8, "Shoot")),
+			Frames("Tommy hurt", 6, WrapMode.Once), Frames("Tommy death", 10, WrapMode.ClampForever)).aggroRangeX = 8;
+		var chopper = Make("Chopper", 166, 6);
+		Sprite(chopper, 150, 80).scale = new Vector2(0.02f, 0.02f);
+		var bazooka = Make("Bazooka", 166, 5.5f, 0, chopper.transform);
+		var tip = Make("Bazooka Tip", 167, 5.5f, 0, bazooka.transform);
+		var heli = chopper.AddComponent<Chopper>();
+		heli.bazooka = bazooka.transform;
+		heli.bazookaTip = tip.transform;
+		var goal = Area("Goal", zoneType.goal, 186, 1, 1, 2);
+		Sounds(goal.gameObject, "Goal");
+		Platform("Wall Right", 194, 195, 10, 0);
 	}
 
 	/// <summary>

@@ -182,7 +182,7 @@ public class MediumNinja : BaseAI
 			}
 			
 			// Attack if close by
-			if (!Stupid() && targetDistance.x < 4) {
+			if (aggro && !Stupid() && targetDistance.x < 4) {
 				AttackGround();
 			}
 		}

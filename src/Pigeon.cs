@@ -201,7 +201,6 @@ public class Pigeon : BaseAI
 	public override void CollectPigeon(Player p)
 	{
 		if (state != StateType.Collected) {
-			// This counter is incremented here and again in the non-bonus branch below.
 			Game.script.stats.pigeons++;
 			
 			PlayCollect();
@@ -215,9 +214,6 @@ public class Pigeon : BaseAI
 				GameDing.Ding(tp, score.ToString());
 				
 				Game.script.stats.goldenpigeons++;
-			}
-			else {
-				Game.script.stats.pigeons++;
 			}
 
 			Game.script.sound.PlaySound("Pigeon", tp);

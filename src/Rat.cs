@@ -122,15 +122,15 @@ public class Rat:BaseAI {
 		if (leash) {
 			// Clamping to the patrol edge also fakes a wall hit, so the wall branch below turns
 			// the rat back or makes it attack instead of pushing past the leash.
-			if(trans.position.x < startPos.x - patrolRange){
-				trans.position=new Vector3(startPos.x - patrolRange,trans.position.y,trans.position.z);
+			if(tp.x < startPos.x - patrolRange){
+				tp=new Vector3(startPos.x - patrolRange,tp.y,tp.z);
 				atTarget=true;
 				wallCollision=-1;
 				
 			}
 			
-			if(trans.position.x > startPos.x + patrolRange){
-				trans.position=new Vector3(startPos.x + patrolRange,trans.position.y,trans.position.z);	
+			if(tp.x > startPos.x + patrolRange){
+				tp=new Vector3(startPos.x + patrolRange,tp.y,tp.z);	
 				atTarget=true;
 				wallCollision=1;
 			}
