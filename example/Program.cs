@@ -100,6 +100,12 @@ public static class Program
 		Host.Step(1);
 	}
 
+	/// <summary>A field a class keeps to itself, read for show.</summary>
+	static T Private<T>(object o, string field)
+	{
+		return (T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+	}
+
 	static string F(float v) { return v.ToString("0.00", CultureInfo.InvariantCulture); }
 
 	static void Show()
@@ -111,6 +117,8 @@ public static class Program
 			line += " state " + g.gameState + " paused " + Game.paused + " tint " + F(g.tint.r) + "," + F(g.tint.g) + "," + F(g.tint.b)
 				+ " character " + g.character;
 			if (g.showHelp) line += " help";
+			if (g.slowMo) line += " slow-motion";
+			if (g.flash > 0) line += " flash " + F(g.flash);
 		}
 		if (Render.script)
 		{
@@ -126,7 +134,7 @@ public static class Program
 				var clip = p.GetComponent<exSpriteAnimation>().GetCurrentAnimation();
 				Console.WriteLine(p.name + (p.enabled ? "" : " (hidden)") + " at " + p.trans.position + " state " + p.state + " clip " + (clip == null ? "none" : clip.name)
 					+ " facing " + (p.sprite.scale.x < 0 ? "left" : "right") + " lives " + p.lives + " score " + p.score + " pigeons " + p.collectedPigeons + " powerup " + p.powerup
-					+ (p.powerup == powerupType.none ? "" : " " + F(p.powerupTime)) + (p.clock.obj.activeSelf ? " clock" : "") + " colour " + F(p.sprite.color.r) + "," + F(p.sprite.color.g) + "," + F(p.sprite.color.b) + "," + F(p.sprite.color.a));
+					+ (p.powerup == powerupType.none ? "" : " " + F(p.powerupTime)) + (p.clock.obj.activeSelf ? " clock" : "") + (p.sprite.scale.y < 0.02f ? " flattened" : "") + (Private<bool>(p, "godmode") ? " godmode" : "") + (Private<bool>(p, "virtualControl") ? " scripted" : "") + " colour " + F(p.sprite.color.r) + "," + F(p.sprite.color.g) + "," + F(p.sprite.color.b) + "," + F(p.sprite.color.a));
 			}
 		foreach (var e in UnityEngine.Object.FindObjectsOfType(typeof(BaseAI)).Cast<BaseAI>())
 		{
@@ -135,6 +143,10 @@ public static class Program
 				.FirstOrDefault(f => f.FieldType.IsEnum && f.FieldType.Name.EndsWith("State"));
 			if (e.trans) Console.WriteLine(e.type + " " + e.name + (e.enabled ? "" : " (asleep)") + " at " + e.trans.position + " state " + (own == null ? e.state : own.GetValue(e)) + " health " + e.health);
 		}
+		foreach (var b in UnityEngine.Object.FindObjectsOfType(typeof(BossFightController)).Cast<BossFightController>())
+			Console.WriteLine("Gary " + (b.garyObj.renderer.enabled ? "alpha " + F(b.garyObj.GetComponent<exSprite>().color.a) : "gone") + " doubles alpha " + F(b.garyNinjaObj1.GetComponent<exSprite>().color.a));
+		foreach (var d in UnityEngine.Object.FindObjectsOfType(typeof(DadoBot)).Cast<DadoBot>())
+			Console.WriteLine("Dado immune " + F(d.immuneTime) + " rage " + F(Private<float>(d, "rageTime")) + (Private<bool>(d, "laserActive") ? " laser " + F(GameObject.Find("Laser beam").GetComponent<exSprite>().scale.y) : ""));
 		foreach (var c in UnityEngine.Object.FindObjectsOfType(typeof(Chopper)).Cast<Chopper>())
 			Console.WriteLine("Chopper at " + c.transform.position + " tilt " + F(c.transform.eulerAngles.z) + " aim " + F(c.bazooka.eulerAngles.z));
 		var clips = UnityEngine.Object.FindObjectsOfType(typeof(Animation)).Cast<Animation>().SelectMany(a => a.Cast<AnimationState>()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -15,6 +16,8 @@ public static class Scenes
 		Host.Register("Level_02", Level02);
 		Host.Register("Level_03", Level03);
 		Host.Register("Level_04", Level04);
+		Host.Register("Level_05", Level05);
+		Host.Register("Level_06", Level06);
 	}
 
 	static GameObject Make(string name, float x = 0, float y = 0, float z = 0, Transform parent = null)
@@ -151,8 +154,8 @@ public static class Scenes
 	static Player Hero(string name, float x, AnimationClip cutScene)
 	{
 		var g = Make(name, x, 0);
-		var sprite = Sprite(g, 40, 80);
-		sprite.scale = new Vector2(0.02f, 0.02f);
+		var sprite = Sprite(g, 20, 40);
+		sprite.scale = new Vector2(0.04f, 0.04f);
 		sprite.anchor = exPlane.Anchor.BotCenter;
 		g.AddComponent<MeshFilter>().mesh = new Mesh();
 		g.renderer.sharedMaterial = new Material();
@@ -421,6 +424,13 @@ public static class Scenes
 		return e;
 	}
 
+	/// <summary>The lines the enemies speak: idle 0-2, combat 3-8, hurt 9-11, dead 12-14, shouts 15-16.</summary>
+	static void EnemyLines()
+	{
+		Make("Enemy Lingo Source").AddComponent<LingoSource>().items = new[] { "Nice day.", "Hmm.", "Quiet round here.", "Get 'em!", "Hey you!",
+			"Stop right there!", "Come here!", "You again!", "Take that!", "Ow!", "Ouch!", "Hey!", "Argh...", "Not fair...", "Ugh...", "Smash!", "Crush!", "", "", "" };
+	}
+
 	static BikerHeavy BikerHeavy(float x)
 	{
 		return Enemy<BikerHeavy>("Biker Heavy", x, 0, 2, 2.2f, new[] { "Biker Hit", "Stomp" },
@@ -473,6 +483,25 @@ public static class Scenes
 			Frames("A_Dog_Stomped", 8, WrapMode.ClampForever));
 	}
 
+	static MediumNinja MediumNinja(float x)
+	{
+		return Enemy<MediumNinja>("Medium Ninja", x, 0, 1.25f, 1.6f, new[] { "Ninja Hit", "EnemyAttack" },
+			Frames("Medium ninja idle", 8), Frames("Medium ninja run", 8), Frames("Medium ninja attack 1", 10, WrapMode.Once),
+			Frames("Medium ninja attack 2", 12, WrapMode.Once), Frames("Medium ninja hurt", 6, WrapMode.Once), Frames("Medium ninja death", 10, WrapMode.ClampForever));
+	}
+
+	/// <summary>A star-throwing ninja with its star, a child it throws.</summary>
+	static SmallNinja SmallNinja(float x)
+	{
+		var ninja = Enemy<SmallNinja>("Small Ninja", x, 0, 1.25f, 1.4f, new[] { "Ninja Hit" },
+			Frames("Small ninja idle", 8), Frames("Small ninja attack", 14, WrapMode.Once, (6, "ThrowStar")), Frames("Small ninja death", 10, WrapMode.ClampForever));
+		var star = Make("Shuriken", x, 1, 0, ninja.transform);
+		Sprite(star, 20, 20).scale = new Vector2(0.02f, 0.02f);
+		Box(star, 0.4f, 0.4f).isTrigger = true;
+		ninja.star = star.AddComponent<SmallNinjaStar>();
+		return ninja;
+	}
+
 	/// <summary>
 	/// Level_03, left to right: the wrenches, a dog, a knife-throwing mini biker, a shooting mini
 	/// cop, a charging biker, a tear-gas cop, a heavy cop below a ledge, the bombs and a heavy biker,
@@ -481,9 +510,7 @@ public static class Scenes
 	public static void Level03()
 	{
 		LevelCommon("Level_04");
-		var lingo = Make("Enemy Lingo Source").AddComponent<LingoSource>();
-		lingo.items = new[] { "Nice day.", "Hmm.", "Quiet round here.", "Get 'em!", "Hey you!", "Stop right there!", "Come here!", "You again!",
-			"Take that!", "Ow!", "Ouch!", "Hey!", "Argh...", "Not fair...", "Ugh...", "Smash!", "Crush!", "", "", "" };
+		EnemyLines();
 		Platform("Wall Left", -4, -3, 10, 0);
 		Platform("Ground", -4, 205, 0, -6);
 		Pickup("Wrench Box", powerupType.shoot, 5, 0.5f, 60);
@@ -514,9 +541,7 @@ public static class Scenes
 	public static void Level04()
 	{
 		LevelCommon("Level_05");
-		var lingo = Make("Enemy Lingo Source").AddComponent<LingoSource>();
-		lingo.items = new[] { "Nice day.", "Hmm.", "Quiet round here.", "Get 'em!", "Hey you!", "Stop right there!", "Come here!", "You again!",
-			"Take that!", "Ow!", "Ouch!", "Hey!", "Argh...", "Not fair...", "Ugh...", "Smash!", "Crush!", "", "", "" };
+		EnemyLines();
 		Platform("Wall Left", -4, -3, 10, 0);
 		Platform("Ground", -4, 195, 0, -6);
 		Pickup("Wrench Box", powerupType.shoot, 5, 0.5f, 60);
@@ -535,16 +560,8 @@ public static class Scenes
 			Frames("A_MafiaSmall_Run", 8), Frames("A_MafiaSmall_Skid", 6, WrapMode.Once), Frames("A_MafiaSmall_Hit", 10, WrapMode.Once),
 			Frames("A_MafiaSmall_Uppercut", 14, WrapMode.Once), Frames("A_MafiaSmall_Daze", 10, WrapMode.Once), Frames("A_MafiaSmall_Death", 10, WrapMode.ClampForever)).aggroRangeY = 4;
 		Platform("High Ledge", 73, 79, 3, 2.7f, true);
-		Enemy<MediumNinja>("Medium Ninja", 76, 0, 1.25f, 1.6f, new[] { "Ninja Hit", "EnemyAttack" },
-			Frames("Medium ninja idle", 8), Frames("Medium ninja run", 8), Frames("Medium ninja attack 1", 10, WrapMode.Once),
-			Frames("Medium ninja attack 2", 12, WrapMode.Once), Frames("Medium ninja hurt", 6, WrapMode.Once), Frames("Medium ninja death", 10, WrapMode.ClampForever)).aggroRangeY = 5;
-		var ninja = Enemy<SmallNinja>("Small Ninja", 96, 0, 1.25f, 1.4f, new[] { "Ninja Hit" },
-			Frames("Small ninja idle", 8), Frames("Small ninja attack", 14, WrapMode.Once, (6, "ThrowStar")), Frames("Small ninja death", 10, WrapMode.ClampForever));
-		ninja.aggroRangeX = 8;
-		var star = Make("Shuriken", 96, 1, 0, ninja.transform);
-		Sprite(star, 20, 20).scale = new Vector2(0.02f, 0.02f);
-		Box(star, 0.4f, 0.4f).isTrigger = true;
-		ninja.star = star.AddComponent<SmallNinjaStar>();
+		MediumNinja(76).aggroRangeY = 5;
+		SmallNinja(96).aggroRangeX = 8;
 		Pigeon("Pigeon", 110);
 		Pigeon("Pigeon", 111.5f);
 		Pigeon("Golden Pigeon", 113).bonus = true;
@@ -565,6 +582,117 @@ public static class Scenes
 		var goal = Area("Goal", zoneType.goal, 186, 1, 1, 2);
 		Sounds(goal.gameObject, "Goal");
 		Platform("Wall Right", 194, 195, 10, 0);
+	}
+
+	/// <summary>
+	/// Level_05, the ninja boss: the wrenches, then Gary with his two ninja doubles at x 26, the fat
+	/// ninja he turns into (kept between x 14 and 40) and four waves of ninjas held back for the
+	/// fight; entering the zone at x 12 plays the controller's intro clip, whose event starts the
+	/// fight.
+	/// </summary>
+	public static void Level05()
+	{
+		LevelCommon("Level_06");
+		EnemyLines();
+		Make("Boss Lingo Source").AddComponent<LingoSource>().items = new[] { "So, you made it this far.", "I am Gary, and this dojo is mine.",
+			"You fought well. For amateurs.", "Now face the shadow of the fat ninja!", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
+		Platform("Wall Left", -4, -3, 10, 0);
+		Platform("Ground", -4, 45, 0, -6);
+		Platform("Wall Right", 44, 45, 10, 0);
+		Pickup("Wrench Box", powerupType.shoot, 5, 0.5f, 60).respawn = true;
+
+		var gary = Make("Gary", 26, 0);
+		Sprite(gary, 60, 100).scale = new Vector2(-0.02f, 0.02f);
+		gary.AddComponent<MeshFilter>().mesh = new Mesh();
+		gary.renderer.sharedMaterial = new Material();
+		gary.AddComponent<ShadowClass>().type = ShadowType.Manual;
+		var ninja = Enemy<FatNinja>("Fat Ninja", 26, 0, 2.2f, 2, new[] { "Fat Land", "Fat Jump", "Fat Roll" },
+			Frames("Fat ninja idle", 8), Frames("Fat ninja jump", 10, WrapMode.Once), Frames("Fat ninja land", 10, WrapMode.Once, (2, "Vibrate")),
+			Frames("Fat ninja roll", 60, WrapMode.Once, (6, "StartRolling")), Frames("Fat ninja prepare", 10, WrapMode.Once),
+			Frames("Fat ninja block", 8, WrapMode.Once), Frames("Fat ninja death", 30, WrapMode.Once));
+		// FatNinja draws at 0.04, as its death pose sets it.
+		var look = ninja.GetComponent<exSprite>();
+		look.textureSize *= 0.5f;
+		look.scale = new Vector2(0.04f, 0.04f);
+		ninja.bossLeftLimit = 8;
+		ninja.bossRightLimit = 40;
+
+		var fight = Make("Boss Fight", 26, 0);
+		fight.AddComponent<LingoSay>();
+		var intro = fight.AddComponent<Animation>();
+		intro.playAutomatically = false;
+		intro.clip = new AnimationClip("Boss Intro", 1, WrapMode.Once);
+		intro.clip.events.Add((0.1f, "StartBoss", null));
+		var boss = fight.AddComponent<BossFightController>();
+		boss.boss = ninja;
+		boss.garyObj = gary;
+		boss.garyNinjaObj1 = GaryNinja("Gary Ninja 1", 25);
+		boss.garyNinjaObj2 = GaryNinja("Gary Ninja 2", 27);
+		boss.wave0 = new GameObject[0];
+		boss.wave1 = new[] { MediumNinja(18).gameObject };
+		boss.wave2 = new[] { SmallNinja(20).gameObject };
+		boss.wave3 = new[] { MediumNinja(12).gameObject, SmallNinja(20).gameObject };
+		boss.wave4 = new[] { MediumNinja(12).gameObject, MediumNinja(18).gameObject };
+		boss.wave5 = new GameObject[0];
+		var start = Area("Boss Zone", zoneType.animate, 12, 1, 1, 2);
+		start.reactOnce = true;
+		start.animObj = new[] { fight };
+		start.clipText = new[] { "Boss Intro" };
+	}
+
+	/// <summary>
+	/// Level_06, the robot boss on a tower's roof (its top at y 36): Joe and Jim at x -16 and -15,
+	/// the wrenches, the robot asleep at x 0 behind the initial room limit (x 6), the room limit
+	/// that closes the way back once it wakes (x -9), a pit from x 12 to 27.5 with a ladder out, and
+	/// the seven waypoints it flies between.
+	/// </summary>
+	public static void Level06()
+	{
+		LevelCommon("Menu");
+		Make("Dado Lingo Source").AddComponent<LingoSource>().items = new[] { "", "Intruders detected.", "Initiating combat protocol.",
+			"You should not be here.", "", "", "Scanning...", "Target acquired.", "Resistance is futile.", "Recalculating...", "Critical failure.",
+			"System... shutting... down.", "Error. Error. Error.", "", "", "", "", "", "", "" };
+		foreach (var name in new[] { "Joe", "Jim" })
+			GameObject.Find(name).transform.position += new Vector3(-16, 36, 0);
+		Platform("Wall Left", -22, -21, 50, 36);
+		Platform("Roof", -22, 12, 36, 20);
+		Platform("Pit Floor", 12, 27.5f, 26, 20);
+		Area("Ladder", zoneType.climb, 27.5f, 31.5f, 1, 11);
+		Platform("Roof Right", 27.5f, 51, 36, 20);
+		Platform("Wall Right", 49, 51, 50, 36);
+		Platform("Room limit", -9.5f, -9, 50, 36);
+		Platform("Initial room limit", 6, 6.5f, 50, 36);
+		Pickup("Wrench Box", powerupType.shoot, -12, 36.5f, 60).respawn = true;
+		foreach (var name in new[] { "Laser beam", "Laser trail", "Laser spark" })
+			Sprite(Make(name, 0, 36), 10, 20).anchor = exPlane.Anchor.BotCenter;
+
+		var dado = Enemy<DadoBot>("Dado", 0, 36, 3.6f, 4.8f, new[] { "Dado Clang", "Dado Step", "Dado Idle", "Dado Thrust", "Dado Charge", "Dado Whir", "Dado Slide" },
+			Frames("Dado idle", 8), Frames("Dado walk", 16, WrapMode.Loop, (4, "Vibrate"), (12, "Vibrate")),
+			Frames("Dado fly", 10, WrapMode.ClampForever, (6, "Thrusters")), Frames("Dado stop fly", 6, WrapMode.ClampForever, (2, "FALLC1")),
+			Frames("Dado land", 10, WrapMode.Once), Frames("Dado punch up", 16, WrapMode.Once), Frames("Dado punch", 24, WrapMode.Once, (6, "SlidePunch")),
+			Frames("Dado rocket", 30, WrapMode.Once, (2, "RC1", null), (10, "FireRocket", 0), (16, "FireRocket", 1), (22, "FireRocket", 2), (24, "RC2", null)),
+			Frames("Dado laser", 80, WrapMode.Once, (2, "LC1", null), (4, "LC2", null), (6, "LC3", null), (8, "LC4", null), (10, "LC5", null), (12, "LC6", null),
+				(14, "Laser", true), (40, "LC7", null), (60, "LC8", null), (76, "Laser", false)),
+			Frames("Dado hurt", 10, WrapMode.Once), Frames("Dado rage", 40, WrapMode.Once), Frames("Dado death", 40, WrapMode.Once));
+		dado.lingoSource = "Dado Lingo Source";
+		dado.aggroRangeX = 60;
+		dado.aggroRangeY = 60;
+		dado.rocketTrans = Make("Rocket Launcher", 1.2f, 39.5f, 0, dado.transform).transform;
+		dado.laserTrans = Make("Laser Eye", 0.8f, 42.5f, 0, dado.transform).transform;
+		dado.thrustSpawn1 = Make("Thruster 1", -0.8f, 36.5f, 0, dado.transform).transform;
+		dado.thrustSpawn2 = Make("Thruster 2", 0.8f, 36.5f, 0, dado.transform).transform;
+		dado.thrusterClip = new AudioClip("Dado Thrusters", 2);
+		dado.laserClip = new AudioClip("Dado Laser", 2);
+		dado.waypoint = new[] { -5f, 2, 10, 15, 30, 38, 45 }.Select((x, i) => Make("Waypoint " + i, x, 36).transform).ToArray();
+	}
+
+	/// <summary>One of Gary's ninja doubles, a ninja's death played faded as he vanishes.</summary>
+	static GameObject GaryNinja(string name, float x)
+	{
+		var g = Make(name, x, 0);
+		Sprite(g, 60, 80).scale = new Vector2(0.02f, 0.02f);
+		Clips(g, Frames("Medium ninja death", 10, WrapMode.ClampForever));
+		return g;
 	}
 
 	/// <summary>
@@ -776,11 +904,14 @@ public static class Scenes
 			show.showIf = op;
 			show.number = n;
 		}
-		var best = Make("Best Score Text", 60, 3);
-		Font(best);
-		var text = best.AddComponent<GameDataText>();
-		text.lingoSource = "Menu Lingo Source";
-		text.combinedText = "1,Level_01 score";
+		foreach (var (name, level, y) in new[] { ("Best Score Text", "Level_01", 3f), ("Level_05 Best Score Text", "Level_05", 3.5f), ("Level_06 Best Score Text", "Level_06", 4f) })
+		{
+			var best = Make(name, 60, y);
+			Font(best);
+			var text = best.AddComponent<GameDataText>();
+			text.lingoSource = "Menu Lingo Source";
+			text.combinedText = "1," + level + " score";
+		}
 		GameButtons(56, -4.5f);
 
 		var music = Make("Default Music");

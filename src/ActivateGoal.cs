@@ -7,12 +7,13 @@ public static class ActivateGoal
 {
 	/// <summary>
 	/// Shows the goal panel, keeps the level's best score and unlocks the next level. The player
-	/// may be null; calling it again once the panel is up does nothing.
+	/// may be null; it acts only while the level is being played, so the calls a beaten boss makes
+	/// every frame end it once, and Continue is not undone.
 	/// </summary>
 	public static void Activate(Player p)
 	{
 		Game game = Game.script;
-		if (game.gameState == GameState.UpdateGoalPanel)
+		if (game.gameState != GameState.Normal)
 			return;
 		game.gameState = GameState.UpdateGoalPanel;
 

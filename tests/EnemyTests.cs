@@ -6,22 +6,6 @@ using Xunit;
 /// <summary>BaseAI's rules and Level_03's enemies: jobs B1 to B4, E1 to E7, P4, F3, F6 and F7.</summary>
 public class EnemyTests : SceneTest
 {
-	static T Find<T>(string name) where T : BaseAI
-	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().First(e => e.name == name);
-	}
-
-	/// <summary>Steps frames until the condition holds, for at most this many seconds; true if it did.</summary>
-	static bool Until(Func<bool> condition, float seconds)
-	{
-		for (int i = 0; i < seconds * 60; i++)
-		{
-			if (condition()) return true;
-			Host.Step();
-		}
-		return condition();
-	}
-
 	/// <summary>Level_03 with Joe placed at x; the camera takes a second or so to reach him.</summary>
 	static void At(float x, int pigeons = 0)
 	{

@@ -6,33 +6,12 @@ using Xunit;
 /// <summary>Level_04's enemies: jobs E10 to E17, O2, F5 and F7.</summary>
 public class Level04Tests : SceneTest
 {
-	static T Find<T>(string name = null) where T : Component
-	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().First(e => name == null || e.name == name);
-	}
-
-	static bool Until(Func<bool> condition, float seconds)
-	{
-		for (int i = 0; i < seconds * 60; i++)
-		{
-			if (condition()) return true;
-			Host.Step();
-		}
-		return condition();
-	}
-
 	/// <summary>Level_04 after its first second, with Joe placed at (x, y).</summary>
 	static void At(float x, float y = 0, int pigeons = 0)
 	{
 		Start("Level_04");
 		Joe.collectedPigeons = pigeons;
 		Play("place Joe " + x + " " + y, "frames 1");
-	}
-
-	static object OwnState(BaseAI e)
-	{
-		return e.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-			.First(f => f.FieldType.IsEnum && f.FieldType.Name.EndsWith("State")).GetValue(e);
 	}
 
 	[Fact]

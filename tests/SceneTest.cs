@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -62,6 +63,29 @@ public abstract class SceneTest : IDisposable
 	protected static ParticleFXClass[] Particles(ParticleType type)
 	{
 		return System.Array.FindAll(ParticleFX.script.part, p => p.used && p.type == type);
+	}
+
+	/// <summary>Steps frames until the condition holds, for at most this many seconds; true if it did.</summary>
+	protected static bool Until(Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds * 60; i++)
+		{
+			if (condition()) return true;
+			Host.Step();
+		}
+		return condition();
+	}
+
+	protected static T Find<T>(string name = null) where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().First(e => name == null || e.name == name);
+	}
+
+	/// <summary>The state of a class that keeps a state enum of its own (the ninjas, the bosses).</summary>
+	protected static object OwnState(BaseAI e)
+	{
+		return e.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+			.First(f => f.FieldType.IsEnum && f.FieldType.Name.EndsWith("State")).GetValue(e);
 	}
 
 	protected static GameObject Obj(string name) { return GameObject.Find(name); }

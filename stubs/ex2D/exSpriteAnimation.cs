@@ -118,8 +118,7 @@ public class exSpriteAnimation : MonoBehaviour, Host.IAdvancing
 			s.time = (s.time % length + length) % length;
 			SendEvents(-1, s.time);
 		}
-		else if (s.time < 0) s.time = 0;
-		else if (s.wrapMode == WrapMode.ClampForever) s.time = length;
+		else if (s.wrapMode == WrapMode.ClampForever) s.time = s.time < 0 ? 0 : length;
 		else { s.time = 0; current = null; }
 	}
 }
