@@ -531,6 +531,7 @@ public class Player : MonoBehaviour
 				if(!rawInputSpecial)
 					rawInputSpecial = InputManager.script.rawInputB[1];
 			}
+			else rawInputSpecial = false;
 		}
 		else
 		if(Game.script.character == PlayerType.Both)

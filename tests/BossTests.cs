@@ -45,7 +45,8 @@ public class BossTests : SceneTest
 		Assert.False(fight.wave1[0].activeSelf);
 		Assert.Equal(0.5f, Get<exSprite>("Gary").color.a);
 
-		Play("place Joe 10 0", "hold right", "frames 30", "release right");
+		Play("place Joe 4 0", "hold right", "frames 90", "release right");
+		Assert.Equal(powerupType.shoot, Joe.powerup);
 		Assert.True(Until(() => Saying("I am Gary, and this dojo is mine."), 3));
 		Assert.InRange(Joe.trans.position.x, 22, 23);
 		Assert.True(Until(() => Saying("Now face the shadow of the fat ninja!"), 5));
@@ -55,6 +56,7 @@ public class BossTests : SceneTest
 		var ninja = fight.boss;
 		Assert.True(Until(() => !ninja.immortal && ninja.state != StateType.Dead, 3));
 		ninja.health = 1;
+		Play("hold special");
 		ninja.Hit(Joe);
 		Seconds(0.1f);
 		Assert.Equal("Dead", OwnState(ninja).ToString());
@@ -63,6 +65,11 @@ public class BossTests : SceneTest
 		Assert.True(Private(Joe, "godmode"));
 		Joe.Hurt(false);
 		Assert.Equal(StateType.Normal, Joe.state);
+		// Under scripted control the button is not read: no more wrenches once it is let go.
+		Play("release special");
+		Assert.True(Until(() => Particles(ParticleType.Wrench).Length == 0, 8));
+		Seconds(2);
+		Assert.Empty(Particles(ParticleType.Wrench));
 
 		Assert.True(Until(() => Game.script.gameState == GameState.UpdateGoalPanel, 12));
 		Assert.True(Until(() => !Game.script.slowMo, 3));
