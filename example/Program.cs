@@ -100,10 +100,18 @@ public static class Program
 		Host.Step(1);
 	}
 
-	/// <summary>A field a class keeps to itself, read for show.</summary>
-	static T Private<T>(object o, string field)
+	/// <summary>A field a class keeps to itself, read for show and by the tests.</summary>
+	public static T Private<T>(object o, string field)
 	{
 		return (T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+	}
+
+	/// <summary>An enemy's state: its class's own state enum where it has one (the ninjas, the bosses), else BaseAI's.</summary>
+	public static object State(BaseAI e)
+	{
+		var own = e.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)
+			.FirstOrDefault(f => f.FieldType.IsEnum && f.FieldType.Name.EndsWith("State"));
+		return own == null ? e.state : own.GetValue(e);
 	}
 
 	static string F(float v) { return v.ToString("0.00", CultureInfo.InvariantCulture); }
@@ -137,12 +145,7 @@ public static class Program
 					+ (p.powerup == powerupType.none ? "" : " " + F(p.powerupTime)) + (p.clock.obj.activeSelf ? " clock" : "") + (p.sprite.scale.y < 0.02f ? " flattened" : "") + (Private<bool>(p, "godmode") ? " godmode" : "") + (Private<bool>(p, "virtualControl") ? " scripted" : "") + " colour " + F(p.sprite.color.r) + "," + F(p.sprite.color.g) + "," + F(p.sprite.color.b) + "," + F(p.sprite.color.a));
 			}
 		foreach (var e in UnityEngine.Object.FindObjectsOfType(typeof(BaseAI)).Cast<BaseAI>())
-		{
-			// A class with a state enum of its own (the ninjas, the bosses) shows that one.
-			var own = e.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)
-				.FirstOrDefault(f => f.FieldType.IsEnum && f.FieldType.Name.EndsWith("State"));
-			if (e.trans) Console.WriteLine(e.type + " " + e.name + (e.enabled ? "" : " (asleep)") + " at " + e.trans.position + " state " + (own == null ? e.state : own.GetValue(e)) + " health " + e.health);
-		}
+			if (e.trans) Console.WriteLine(e.type + " " + e.name + (e.enabled ? "" : " (asleep)") + " at " + e.trans.position + " state " + State(e) + " health " + e.health);
 		foreach (var b in UnityEngine.Object.FindObjectsOfType(typeof(BossFightController)).Cast<BossFightController>())
 			Console.WriteLine("Gary " + (b.garyObj.renderer.enabled ? "alpha " + F(b.garyObj.GetComponent<exSprite>().color.a) : "gone") + " doubles alpha " + F(b.garyNinjaObj1.GetComponent<exSprite>().color.a));
 		foreach (var d in UnityEngine.Object.FindObjectsOfType(typeof(DadoBot)).Cast<DadoBot>())

@@ -586,7 +586,7 @@ public static class Scenes
 
 	/// <summary>
 	/// Level_05, the ninja boss: the wrenches, then Gary with his two ninja doubles at x 26, the fat
-	/// ninja he turns into (kept between x 14 and 40) and four waves of ninjas held back for the
+	/// ninja he turns into (kept between x 8 and 40) and four waves of ninjas held back for the
 	/// fight; entering the zone at x 12 plays the controller's intro clip, whose event starts the
 	/// fight.
 	/// </summary>

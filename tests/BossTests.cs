@@ -12,11 +12,6 @@ public class BossTests : SceneTest
 		return UnityEngine.Object.FindObjectsOfType(typeof(exSpriteFont)).Cast<exSpriteFont>().Any(f => f.text == text && f.renderer.isVisible);
 	}
 
-	static bool Private(object o, string field)
-	{
-		return (bool)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
-	}
-
 	/// <summary>Level_05 from Joe's walk into the intro zone until Gary has turned into the fat ninja.</summary>
 	static FatNinja NinjaFight()
 	{
@@ -32,7 +27,7 @@ public class BossTests : SceneTest
 		Start("Level_06");
 		Play("place Joe -3.5 36", "frames 1");
 		var dado = Find<DadoBot>();
-		Assert.True(Until(() => OwnState(dado).ToString() == "Idle", 4));
+		Assert.True(Until(() => Program.State(dado).ToString() == "Idle", 4));
 		return dado;
 	}
 
@@ -59,10 +54,10 @@ public class BossTests : SceneTest
 		Play("hold special");
 		ninja.Hit(Joe);
 		Seconds(0.1f);
-		Assert.Equal("Dead", OwnState(ninja).ToString());
+		Assert.Equal("Dead", Program.State(ninja).ToString());
 		Assert.True(Game.script.slowMo);
 		Assert.True(Until(() => Jim.score == 200, 6));
-		Assert.True(Private(Joe, "godmode"));
+		Assert.True(Program.Private<bool>(Joe, "godmode"));
 		Joe.Hurt(false);
 		Assert.Equal(StateType.Normal, Joe.state);
 		// Under scripted control the button is not read: no more wrenches once it is let go.
@@ -97,9 +92,9 @@ public class BossTests : SceneTest
 	public void TheNinjaBlocksAPlayerAboveAndKeepsInsideItsLimits()
 	{
 		var ninja = NinjaFight();
-		Assert.True(Until(() => OwnState(ninja).ToString() == "Idle", 8));
+		Assert.True(Until(() => Program.State(ninja).ToString() == "Idle", 8));
 		Play("place Joe " + ninja.trans.position.x + " 3");
-		Assert.True(Until(() => OwnState(ninja).ToString() == "Block", 1));
+		Assert.True(Until(() => Program.State(ninja).ToString() == "Block", 1));
 		Seconds(0.05f);
 		ninja.Hit(Joe);
 		Assert.Equal(5, ninja.health);
@@ -118,7 +113,7 @@ public class BossTests : SceneTest
 	{
 		var ninja = NinjaFight();
 		Joe.collectedPigeons = 3;
-		Assert.True(Until(() => Private(ninja, "rolling"), 10));
+		Assert.True(Until(() => Program.Private<bool>(ninja, "rolling"), 10));
 		Play("place Joe " + (ninja.trans.position.x + ninja.facing * 1.5f) + " 0");
 		Assert.True(Until(() => Joe.sprite.scale.y == 0.01f, 1));
 		Assert.Equal(0.06f, Mathf.Abs(Joe.sprite.scale.x));
@@ -144,7 +139,7 @@ public class BossTests : SceneTest
 		dado.Hit(Joe);
 		Seconds(0.05f);
 		Assert.True(Game.script.slowMo);
-		Assert.True(Private(Joe, "godmode") && Private(Jim, "godmode"));
+		Assert.True(Program.Private<bool>(Joe, "godmode") && Program.Private<bool>(Jim, "godmode"));
 
 		Assert.True(Until(() => Game.script.gameState == GameState.UpdateGoalPanel, 12));
 		Assert.Equal(-5, Game.script.goalOffset);
@@ -162,8 +157,8 @@ public class BossTests : SceneTest
 		Seconds(0.05f);
 		Assert.Equal(4, dado.health);
 		Assert.True(Joe.vel.x < 0);
-		Assert.Equal("Hurt", OwnState(dado).ToString());
-		Assert.True(Until(() => OwnState(dado).ToString() == "Rage", 2));
+		Assert.Equal("Hurt", Program.State(dado).ToString());
+		Assert.True(Until(() => Program.State(dado).ToString() == "Rage", 2));
 		Assert.Equal(3.5f, dado.immuneTime, 1);
 		dado.Hit(Joe);
 		Assert.Equal(4, dado.health);
@@ -177,14 +172,14 @@ public class BossTests : SceneTest
 		Play("place Joe " + (dado.trans.position.x - 6) + " 36", "frames 1");
 		Joe.collectedPigeons = 3;
 		dado.LaserAttack();
-		Assert.True(Until(() => Private(dado, "laserActive"), 1));
+		Assert.True(Until(() => Program.Private<bool>(dado, "laserActive"), 1));
 		Assert.True(Until(() => Joe.collectedPigeons < 3, 4));
 		Assert.True(Get<exSprite>("Laser beam").scale.y > 0);
 
 		dado.Hit(Joe);
 		Seconds(0.05f);
-		Assert.Equal("FinishLaserAndHurt", OwnState(dado).ToString());
+		Assert.Equal("FinishLaserAndHurt", Program.State(dado).ToString());
 		Assert.Null(Obj("Laser beam"));
-		Assert.True(Until(() => OwnState(dado).ToString() == "Rage", 3));
+		Assert.True(Until(() => Program.State(dado).ToString() == "Rage", 3));
 	}
 }

@@ -66,7 +66,7 @@ public class Level04Tests : SceneTest
 	{
 		At(72, 0, 1);
 		var ninja = Find<MediumNinja>();
-		Assert.True(Until(() => ninja.aggroPlayer == Joe && OwnState(ninja).ToString() == "AttackGround", 6));
+		Assert.True(Until(() => ninja.aggroPlayer == Joe && Program.State(ninja).ToString() == "AttackGround", 6));
 		Assert.Equal(-1, ninja.facing);
 		Assert.True(Until(() => Joe.collectedPigeons == 0, 2));
 	}
@@ -77,7 +77,7 @@ public class Level04Tests : SceneTest
 		At(60);
 		var ninja = Find<MediumNinja>();
 		Play("frames 60", "place Joe 76 3");
-		Assert.True(Until(() => OwnState(ninja).ToString() == "AttackAir", 8));
+		Assert.True(Until(() => Program.State(ninja).ToString() == "AttackAir", 8));
 		Assert.Equal(1, ninja.immuneTime, 1);
 		Assert.True(Until(() => ninja.trans.position.y > 2, 1));
 	}

@@ -81,13 +81,6 @@ public abstract class SceneTest : IDisposable
 		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().First(e => name == null || e.name == name);
 	}
 
-	/// <summary>The state of a class that keeps a state enum of its own (the ninjas, the bosses).</summary>
-	protected static object OwnState(BaseAI e)
-	{
-		return e.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-			.First(f => f.FieldType.IsEnum && f.FieldType.Name.EndsWith("State")).GetValue(e);
-	}
-
 	protected static GameObject Obj(string name) { return GameObject.Find(name); }
 	protected static T Get<T>(string name) where T : Component { return Obj(name).GetComponent<T>(); }
 	protected static void Click(string name) { Program.Click(Obj(name)); }
