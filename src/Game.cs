@@ -130,19 +130,33 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Resets every object that says it can be reset.
+	/// Resets every object of the scene that says it can be reset, switched off or not, so a
+	/// taken pickup comes back.
 	/// </summary>
 	public virtual void ResetLevel()
 	{
-		foreach (GameObject obj in (GameObject[])FindObjectsOfType(typeof(GameObject)))
+		foreach (GameObject obj in (GameObject[])Resources.FindObjectsOfTypeAll(typeof(GameObject)))
 		{
 			canReset = false;
-			obj.SendMessage("CanReset", SendMessageOptions.DontRequireReceiver);
+			Call(obj, "CanReset");
 			if (canReset)
-				obj.SendMessage("Reset", SendMessageOptions.DontRequireReceiver);
+				Call(obj, "Reset");
 		}
 		if (EscapingPigeon.pigeon != null)
 			EscapingPigeon.SoftReset();
+	}
+
+	/// <summary>
+	/// Calls the method on each script of the object, as SendMessage does for active objects only.
+	/// </summary>
+	static void Call(GameObject obj, string method)
+	{
+		foreach (Component c in obj.GetComponents(typeof(MonoBehaviour)))
+		{
+			System.Reflection.MethodInfo m = c.GetType().GetMethod(method, System.Type.EmptyTypes);
+			if (m != null)
+				m.Invoke(c, null);
+		}
 	}
 
 	/// <summary>

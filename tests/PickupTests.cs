@@ -47,6 +47,16 @@ public class PickupTests : SceneTest
 	}
 
 	[Fact]
+	public void ATakenPowerUpComesBackAfterADeath()
+	{
+		WalkFrom(6.5f, 20);
+		Assert.Null(Obj("Extra Life"));
+		Play("place Joe 44 0", "frames 200");
+		Assert.Equal(3, Joe.lives);
+		Assert.NotNull(Obj("Extra Life"));
+	}
+
+	[Fact]
 	public void ATimedPowerUpRunsItsClockAboveThePlayerAndEndsWithAPopup()
 	{
 		WalkFrom(10.5f, 20);
