@@ -3,8 +3,8 @@ using UnityEngine;
 public enum cOffset{botCenter}
 
 /// <summary>
-/// A box for overlap tests without physics: pos is where it is placed, offset moves its centre
-/// from there, and size holds its half width and half height.
+/// A box for overlap tests without physics: pos is its centre, the point placed plus offset, and
+/// size holds its half width and half height.
 /// </summary>
 public class ColliderClass
 {
@@ -29,7 +29,7 @@ public class ColliderClass
 	}
 
 	/// <summary>
-	/// botCenter puts the bottom of the box on pos, for the current size.
+	/// botCenter puts the bottom of the box on the point placed, for the current size.
 	/// </summary>
 	public void SetOffset(cOffset o)
 	{
@@ -43,12 +43,7 @@ public class ColliderClass
 
 	public void SetPos(float x, float y)
 	{
-		pos = new Vector2(x, y);
-	}
-
-	Vector2 Centre()
-	{
-		return pos + offset;
+		pos = new Vector2(x, y) + offset;
 	}
 
 	/// <summary>
@@ -56,14 +51,11 @@ public class ColliderClass
 	/// </summary>
 	public bool Collide(ColliderClass c)
 	{
-		Vector2 a = Centre();
-		Vector2 b = c.Centre();
-		return Mathf.Abs(a.x - b.x) <= size.x + c.size.x && Mathf.Abs(a.y - b.y) <= size.y + c.size.y;
+		return Mathf.Abs(pos.x - c.pos.x) <= size.x + c.size.x && Mathf.Abs(pos.y - c.pos.y) <= size.y + c.size.y;
 	}
 
 	public void Draw()
 	{
-		Vector2 c = Centre();
-		Utility.DebugDrawRect(new Vector3(c.x, c.y, 0), new Vector3(size.x, size.y, 0), 0);
+		Utility.DebugDrawRect(new Vector3(pos.x, pos.y, 0), new Vector3(size.x, size.y, 0), 0);
 	}
 }

@@ -104,6 +104,26 @@ public class EnemyTests : SceneTest
 	}
 
 	[Fact]
+	public void AStompLiftsThePlayerAboveTheEnemyAndCountsOnlyFromAboveItsMiddle()
+	{
+		At(9);
+		var dog = Find<Dog>("Dog");
+		dog.Idle();
+		float top = dog.trans.position.y + 2 * dog.cCollider.size.y;
+		Play("place Joe " + dog.trans.position.x + " 2.5");
+		Assert.True(Until(() => dog.state == StateType.Dead, 1));
+		Assert.True(Joe.trans.position.y > top);
+
+		At(9, 2);
+		dog = Find<Dog>("Dog");
+		dog.Idle();
+		Play("place Joe " + dog.trans.position.x + " " + (dog.trans.position.y + dog.cCollider.size.y - 0.1f));
+		Assert.True(Until(() => Joe.collectedPigeons == 0, 0.5f));
+		Assert.Equal(1, dog.health);
+		Assert.Equal(0, Joe.score);
+	}
+
+	[Fact]
 	public void TouchingAnEnemyFromTheSideHurtsThePlayer()
 	{
 		At(10.3f, 2);
