@@ -570,7 +570,7 @@ public static class Scenes
 		rat.leash = true;
 		rat.patrolRange = 4;
 		Enemy<Tommy>("Tommy", 146, 0, 1.2f, 1.8f, new[] { "Tommy Hit", "Tommy Gun" },
-			Frames("Tommy idle", 8), Frames("Tommy run", 8), Frames("Tommy shoot", 12, WrapMode.Once, (2, "Shoot"), (5, "Shoot"), (8, "Shoot")),
+			Frames("Tommy idle", 8, WrapMode.Once), Frames("Tommy run", 8), Frames("Tommy shoot", 12, WrapMode.Once, (2, "Shoot"), (5, "Shoot"), (8, "Shoot")),
 			Frames("Tommy hurt", 6, WrapMode.Once), Frames("Tommy death", 10, WrapMode.ClampForever)).aggroRangeX = 8;
 		var chopper = Make("Chopper", 166, 6);
 		Sprite(chopper, 150, 80).scale = new Vector2(0.02f, 0.02f);

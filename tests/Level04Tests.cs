@@ -152,6 +152,16 @@ public class Level04Tests : SceneTest
 	}
 
 	[Fact]
+	public void TommyPatrolsAndTurnsToFireAtAPlayerBehindHim()
+	{
+		At(139);
+		var tommy = Find<Tommy>();
+		Assert.True(Until(() => tommy.state == StateType.Patrol, 3));
+		Assert.True(Until(() => Particles(ParticleType.Bullet).Length > 0, 4));
+		Assert.True(Particles(ParticleType.Bullet)[0].vel.x < 0);
+	}
+
+	[Fact]
 	public void TheChopperChasesAboveThePlayerAimsAndFiresARocketThatExplodes()
 	{
 		At(159);
