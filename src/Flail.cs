@@ -32,6 +32,12 @@ public class Flail : MonoBehaviour
 	/// </summary>
 	const float skin = 0.05f;
 
+	/// <summary>
+	/// A horizontal move smaller than this still stops at a wall, but does not count as running
+	/// into it (a spent push).
+	/// </summary>
+	const float minMove = 0.001f;
+
 	public virtual void SetMask(int horizontal, int vertical)
 	{
 		SetAllMasks(horizontal, horizontal, vertical, vertical);
@@ -95,7 +101,7 @@ public class Flail : MonoBehaviour
 				if (Cast(from, new Vector3(side, 0, 0), size.x + Mathf.Abs(vel.x), side < 0 ? maskLeft : maskRight, out hit))
 					if (hitColliderX == null || Mathf.Abs(hit.point.x - from.x) < Mathf.Abs(hitPoint.x - from.x))
 					{
-						hitDirX = side;
+						hitDirX = Mathf.Abs(vel.x) > minMove ? side : 0;
 						hitColliderX = hit.collider;
 						hitPoint = hit.point;
 						p.x = hit.point.x - side * size.x;

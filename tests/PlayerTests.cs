@@ -58,6 +58,18 @@ public class PlayerTests : SceneTest
 		Assert.Equal(0, Joe.vel.x);
 	}
 
+	[Fact]
+	public void APlayerPushedAgainstAWallWalksAwayOnceThePushIsSpent()
+	{
+		Level();
+		Play("place Joe 17 0", "frames 1");
+		Joe.AddForce(new Vector3(16, 0, 0));
+		Play("frames 30");
+		Assert.Equal(18 - 0.4f, Joe.trans.position.x, 2);
+		Play("hold left");
+		Assert.True(Until(() => Joe.trans.position.x < 17, 1.5f));
+	}
+
 	static float Highest(int frames)
 	{
 		float top = Joe.trans.position.y;
