@@ -90,8 +90,10 @@ public class EnemyTests : SceneTest
 		At(9);
 		var dog = Find<Dog>("Dog");
 		dog.Idle();
+		float top = dog.trans.position.y + 2 * dog.cCollider.size.y;
 		Play("place Joe " + dog.trans.position.x + " 2.5");
 		Assert.True(Until(() => dog.state == StateType.Dead, 1));
+		Assert.True(Joe.trans.position.y > top);
 		Assert.Equal(100, Joe.score);
 		Assert.True(Joe.vel.y > 5);
 		Assert.True(Joe.isStomping);
@@ -104,18 +106,10 @@ public class EnemyTests : SceneTest
 	}
 
 	[Fact]
-	public void AStompLiftsThePlayerAboveTheEnemyAndCountsOnlyFromAboveItsMiddle()
+	public void AFallThatMeetsAnEnemyBelowItsMiddleHurtsRatherThanStomps()
 	{
-		At(9);
-		var dog = Find<Dog>("Dog");
-		dog.Idle();
-		float top = dog.trans.position.y + 2 * dog.cCollider.size.y;
-		Play("place Joe " + dog.trans.position.x + " 2.5");
-		Assert.True(Until(() => dog.state == StateType.Dead, 1));
-		Assert.True(Joe.trans.position.y > top);
-
 		At(9, 2);
-		dog = Find<Dog>("Dog");
+		var dog = Find<Dog>("Dog");
 		dog.Idle();
 		Play("place Joe " + dog.trans.position.x + " " + (dog.trans.position.y + dog.cCollider.size.y - 0.1f));
 		Assert.True(Until(() => Joe.collectedPigeons == 0, 0.5f));
