@@ -47,6 +47,7 @@ public class BaseAI : MonoBehaviour
 	[NonSerialized]public int				health;
 	[NonSerialized]public Vector3			starsOffset;
 	[NonSerialized]public Vector2			deathVelocity;
+	[NonSerialized]public float				deathTime;
 	[NonSerialized]public StateType			state;
 	[NonSerialized]public StateType			oldState;
 	[NonSerialized]public AnimStateType 	animState;
@@ -151,12 +152,13 @@ public class BaseAI : MonoBehaviour
 		if(maxBoredTime < 0)	maxBoredTime = 0;
 		if(maxHealth < 1)		maxHealth = 1;
 		
+		tp = trans.position;
 		SetGrounded();
 				
 		if(!useCustomPosition)
 			tp.z = Depth.ENEMY;
 		
-		startPos = trans.position;
+		startPos = tp;
 		
 		originalScale = sprite.scale.x;
 		
@@ -570,7 +572,7 @@ public class BaseAI : MonoBehaviour
 			}
 		}
 		else
-			vel.x = Mathf.Lerp(deathVelocity.x, 0, Time.time * 0.4f);
+			vel.x = Mathf.Lerp(deathVelocity.x, 0, (Time.time - deathTime) * 0.4f);
 		
 		if(type == EnemyType.Pigeon)
 			tp += vel * Engine.dt;
@@ -767,6 +769,7 @@ public class BaseAI : MonoBehaviour
 			ParticleFX.script.SpawnStars(starPos, script, cLight);
 			
 			deathVelocity.x = vel.x;
+			deathTime = Time.time;
 		}
 		else
 		{
@@ -804,6 +807,7 @@ public class BaseAI : MonoBehaviour
 		ParticleFX.script.SpawnStars(starPos, script, cLight);
 		
 		deathVelocity.x = vel.x;
+		deathTime = Time.time;
 		
 		if(vel.y < 0.1f)	vel.y = 6;
 		
@@ -932,6 +936,7 @@ public class BaseAI : MonoBehaviour
 	public virtual void PlayAnim (string s, int frame, float speed)
 	{
 		anim.Play(s);
+		anim.SetFrame(s, frame);
 		anim.GetCurrentAnimation().speed = speed;
 	}
 	
@@ -1035,7 +1040,7 @@ public class BaseAI : MonoBehaviour
 		if(STFU)	return;
 		
 
-		if(!lingo && string.IsNullOrEmpty(lingoSource))	return;
+		if(!lingo || string.IsNullOrEmpty(lingoSource))	return;
 
 		
 		if(index < 0)

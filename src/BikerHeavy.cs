@@ -193,7 +193,7 @@ public class BikerHeavy : BaseAI {
 			// Chase?
 			if (stateTime <= 0) {
 				if(dist.x > 2) {
-					r = Random.Range (-1, 1);
+					r = Random.Range (-1f, 1f);
 					MoveTo (aggroPos.x + r, runSpeed);
 					PlayRun();
 				}
@@ -344,6 +344,9 @@ public class BikerHeavy : BaseAI {
 
 	public override void Earthquake () {
 
+		// A stomp while the last shockwave is still running makes no new one.
+		if (!allowEarthquake)
+			return;
 		executeEarthquake = true;
 		// Direction follows the sprite's facing; the sign of scale.x gives left or right, each
 		// step 1.2 units long.
@@ -395,8 +398,6 @@ public class BikerHeavy : BaseAI {
 		// 0.25.
 		ParticleFX.script.SpawnEarthquake (earthquakePos, Mathf.Clamp (0.25f * earthquakeCount,0,1), cLight);
 		
-		earthquakePos.x += earthquakeDir;
-		
 		Vector2 dist;
 		if (Player.joeScript.enabled) {
 			dist = new Vector2(Mathf.Abs (earthquakePos.x - Player.joePlayerPos.x), Mathf.Abs (earthquakePos.y - Player.joePlayerPos.y));
@@ -410,6 +411,8 @@ public class BikerHeavy : BaseAI {
 			if (dist.x < 1.5f && dist.y < 0.25f)
 				Player.jimScript.Hurt(false);
 		}
+		
+		earthquakePos.x += earthquakeDir;
 		
 		earthquakeCount --;
 		if (earthquakeCount <= 0) {

@@ -81,6 +81,7 @@ public class BikerMini : BaseAI
 			case StateType.Patrol	:	UpdatePatrol ();	break;
 			case StateType.Escape	:	UpdateEscape ();	break;
 			case StateType.Attack1	:	UpdateAttack1 ();	break;
+			case StateType.MoveToLocation	:	UpdateMoveToLocation ();	break;
 			case StateType.Dead		:	UpdateDead ();		break;
 		}
 		

@@ -249,15 +249,15 @@ public class CopHeavy : BaseAI
 			else
 			{
 			
-				//Safety
+				//Not on top of the player
+				if (dist.x > 1.4f)	MoveTo (aggroPos.x, runSpeed);
+				
+				//Safety: checked last, so the leash wins over the chase
 				if (leash)
 				{
 					if (trans.position.x > startPos.x + aggroRangeX)	MoveTo (startPos.x,runSpeed);
 					if (trans.position.x < startPos.x - aggroRangeX)	MoveTo (startPos.x,runSpeed);
 				}
-				
-				//Not on top of the player
-				if (dist.x > 1.4f)	MoveTo (aggroPos.x, runSpeed);
 				
 				//Stop moving if the player is far away and try to idle				
 				if (!aggroed && boredTime > 5)	Idle ();

@@ -155,9 +155,9 @@ public class Dog : BaseAI {
                     MoveTo(target.x, runSpeed);
                     stateTime   = -1;
             }
-            // If none of the branches started a move, for example the player is already within 0.8
-            // units, the dog drops to idle and re-checks aggro there.
-            if(!Moving()) {
+            // If none of the branches started a move or a bite, for example the player is already
+            // within 0.8 units, the dog drops to idle and re-checks aggro there.
+            if(!Moving() && state != StateType.Attack1) {
                 Idle();
             }
         }

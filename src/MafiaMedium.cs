@@ -248,10 +248,10 @@ public class MafiaMedium : BaseAI {
 				Idle();
 			}
 
-			// Sets the cooldown for every intelligence level. This overwrites the 1.8 from the
+			// Sets the cooldown for the other intelligence levels; Stupid keeps the 1.8 from the
 			// branch above.
 			if (intelligence == AIType.Smart) attackTime = 0.5f;
-			else attackTime = Random.Range(0.5f, 2f);
+			else if (intelligence != AIType.Stupid) attackTime = Random.Range(0.5f, 2f);
 		}
 	}
 
@@ -326,8 +326,8 @@ public class MafiaMedium : BaseAI {
 	}
 
 	public override void PlayDaze(){
-		if (animState != AnimStateType.Run){
-			animState = AnimStateType.Run;
+		if (animState != AnimStateType.Hurt){
+			animState = AnimStateType.Hurt;
 			anim.Play("A_Mafia_Medium_Daze");
 			anim.GetCurrentAnimation().speed = 1.5f;
 		}
@@ -342,6 +342,8 @@ public class MafiaMedium : BaseAI {
 	}
 
 	public override void Earthquake(){
+		// A slam while the last shockwave is still running makes no new one.
+		if (!allowEarthquake) return;
 		executeEarthquake = true;
 		// Each wave step is 1.2 units in the facing direction.
 		earthquakeDir = (Mathf.Sign(sprite.scale.x) * 1.2f);
@@ -385,12 +387,9 @@ public class MafiaMedium : BaseAI {
 			CameraManager.script.shakeSpeed = new Vector2(0.4f, 0.4f);
 			ParticleFX.script.SpawnEarthquake(earthquakePos, 1, cLight);
 		}
-		
-		earthquakePos.x += earthquakeDir;
 			
-		// The hurt test uses the position already advanced one step. A Smart wave spawns at 1.2 to
-		// 4.8 but tests at 2.4 to 6.0. Players within 1.5 across and 0.25 vertically are hit.
-		// Disabled players are skipped.
+		// The hurt test uses the step just spawned: players within 1.5 across and 0.25 vertically
+		// are hit. Disabled players are skipped.
 		if (Player.joeScript.enabled){
 			Vector2 distance = new Vector2(Mathf.Abs(earthquakePos.x - Player.joePlayerPos.x), Mathf.Abs(earthquakePos.y - Player.joePlayerPos.y));
 			if (distance.x < 1.5f && distance.y < 0.25f) Player.joeScript.Hurt(false);
@@ -399,6 +398,8 @@ public class MafiaMedium : BaseAI {
 			Vector2 distance = new Vector2(Mathf.Abs(earthquakePos.x - Player.jimPlayerPos.x), Mathf.Abs(earthquakePos.y - Player.jimPlayerPos.y));
 			if (distance.x < 1.5f && distance.y < 0.25f) Player.jimScript.Hurt(false);
 		}
+		
+		earthquakePos.x += earthquakeDir;
 		
 		earthquakeCount--;
 		if (earthquakeCount <= 0){

@@ -301,12 +301,10 @@ public class MafiaSmall : BaseAI
 				Idle();
 			}
 
-			// Attack again if smart
+			// Attack again if smart; Stupid keeps the 1.8 set in its branch above
 			if (intelligence == AIType.Smart) {
-				// Overrides the 1.8 set in the stupid branch for every non-smart type, so only the
-				// smart cooldown is fixed.
 				attackTime = 1.8f;
-			} else {
+			} else if (intelligence != AIType.Stupid) {
 				attackTime = Random.Range(0.5f, 2.0f);
 			}
 		} else {
@@ -427,10 +425,10 @@ public class MafiaSmall : BaseAI
 
 	public override void PlayDaze()
 	{
-		// Reuses the Run anim state, so a daze animation is not restarted by PlayRun and vice
-		// versa.
-		if (animState != AnimStateType.Run) {
-			animState = AnimStateType.Run;
+		// Uses the Hurt anim state, as the bikers' daze does, so PlayRun after a daze restarts the
+		// run.
+		if (animState != AnimStateType.Hurt) {
+			animState = AnimStateType.Hurt;
 			anim.Play("A_MafiaSmall_Daze");
 			anim.GetCurrentAnimation().speed = 1.5f;
 		}

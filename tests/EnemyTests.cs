@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -46,6 +47,20 @@ public class EnemyTests : SceneTest
 		Assert.Equal(1, mini.health);
 		Assert.Equal(StateType.Idle, mini.state);
 		Assert.Equal(mini.startPos.x, mini.trans.position.x, 1);
+	}
+
+	[Fact]
+	public void AnEnemyKilledOnTheRunSlidesToAStop()
+	{
+		At(29);
+		var biker = Find<BikerMini>("Biker Mini");
+		Assert.True(Until(() => Math.Abs(biker.vel.x) > 3, 5));
+		biker.Hit(Joe);
+		float x = biker.trans.position.x;
+		Play("frames 30");
+		Assert.True(Math.Abs(biker.trans.position.x - x) > 1);
+		Play("frames 150");
+		Assert.Equal(0, biker.vel.x, 2);
 	}
 
 	[Fact]
@@ -168,6 +183,11 @@ public class EnemyTests : SceneTest
 		cop.STFU = true;
 		cop.Say(10, 1);
 		Assert.Equal(LingoState.Close, say.state);
+		// An enemy given lines but no speech bubble of its own says nothing.
+		cop.STFU = false;
+		cop.lingo = null;
+		cop.Say(9, 1);
+		Play("frames 2");
 	}
 
 	[Fact]
@@ -194,8 +214,21 @@ public class EnemyTests : SceneTest
 	public void TheHeavyBikersStompSendsAShockwaveAlongTheGroundThatHurts()
 	{
 		At(127, 1);
+		var heavy = Find<BikerHeavy>("Biker Heavy");
 		Assert.True(Until(() => Particles(ParticleType.Earthquake).Length > 0, 5));
 		Assert.True(CameraManager.script.shakeSpeed.y > 0.1f);
+		// A stomp while the wave still runs starts no second wave behind it: each step lands further on.
+		var live = Particles(ParticleType.Earthquake);
+		var steps = live.Select(q => q.trans.position.x).ToList();
+		for (int i = 0; i < 60; i++)
+		{
+			if (i == 20) heavy.Earthquake();
+			Host.Step();
+			var now = Particles(ParticleType.Earthquake);
+			steps.AddRange(now.Except(live).Select(q => q.trans.position.x));
+			live = now;
+		}
+		Assert.Equal(steps.OrderByDescending(x => x), steps);
 		Assert.True(Until(() => Joe.collectedPigeons == 0, 2));
 	}
 
@@ -258,6 +291,21 @@ public class EnemyTests : SceneTest
 	}
 
 	[Fact]
+	public void TheHeavyCopsLeashHoldsItNearItsPost()
+	{
+		At(111);
+		var cop = Find<CopHeavy>("Cop Heavy");
+		cop.leash = true;
+		Assert.True(Until(() => cop.state == StateType.Chase, 3));
+		Play("place Joe 100 0");
+		for (int i = 0; i < 180; i++)
+		{
+			Host.Step();
+			Assert.True(cop.trans.position.x > cop.startPos.x - cop.aggroRangeX - 0.5f);
+		}
+	}
+
+	[Fact]
 	public void AWrenchFromTheFrontMakesTheHeavyCopDefend()
 	{
 		At(5);
@@ -282,11 +330,16 @@ public class EnemyTests : SceneTest
 		Assert.True(Until(() => Clip(dog) == "A_Dog_Attack", 3));
 		Assert.Contains("Bite", AudioSource.started);
 		Play("place Joe 2 0");
+		bool snapped = false;
 		for (int i = 0; i < 300; i++)
 		{
+			var was = dog.state;
 			Host.Step();
 			Assert.InRange(dog.trans.position.x, 10.9f, 17.1f);
+			snapped |= was != StateType.Attack1 && dog.state == StateType.Attack1 && !dog.Moving();
 		}
+		// Standing at the end of its leash, as at a wall, it sometimes snaps instead of backing off.
+		Assert.True(snapped);
 	}
 
 	[Fact]
