@@ -202,10 +202,11 @@ public class BossFightController : MonoBehaviour
 			SpawnWave(oldBossHealth);
 			oldBossHealth = boss.health;
 			if(oldBossHealth < 1){
-				Player.joeScript.score += 200; // Add 200 bonus points
-				Player.jimScript.score += 200; // Add 200 bonus points
-				Player.joeScript.SendMessage("BossComplete");
-				Player.jimScript.SendMessage("BossComplete");
+				// Only the players in the game get the bonus and finish the level.
+				if(Player.joeScript.enabled) Player.joeScript.score += 200; // Add 200 bonus points
+				if(Player.jimScript.enabled) Player.jimScript.score += 200; // Add 200 bonus points
+				if(Player.joeScript.enabled) Player.joeScript.SendMessage("BossComplete");
+				if(Player.jimScript.enabled) Player.jimScript.SendMessage("BossComplete");
 				KillAll();
 				
 				CancelInvoke();

@@ -312,9 +312,9 @@ public class DadoBot : BaseAI {
 		PlayAnim("Dado death", 0.8f);
 		dadoState = DadoState.Dead;
 		
-		// Both players are told the boss is beaten.
-		Player.joeScript.SendMessage("BossComplete");
-		Player.jimScript.SendMessage("BossComplete");
+		// The players in the game are told the boss is beaten.
+		if(Player.joeScript.enabled) Player.joeScript.SendMessage("BossComplete");
+		if(Player.jimScript.enabled) Player.jimScript.SendMessage("BossComplete");
 	}
 	
 	//=============================> HURT

@@ -83,12 +83,13 @@ public class LightClass {
 		if (list[i].zone.zoneLight == LightClassType.Point) {
 		
 			// Point lights fade linearly with distance: at half the zone's old radius the weight
-			// is 0.5, at or beyond it 0. The tween is zeroed so the value does not carry over.
+			// is 0.5, at or beyond it 0. The tween is zeroed so the value does not carry over, or
+			// made negative once the entry is killed, so that it is removed below.
 			float dist = 1 - Mathf.Clamp01(Vector2.Distance(list[i].zone.trans.position, trans.position) / list[i].zone.oldRadius);
 			r += (list[i].zone.lightColour.r - 0.5f) * dist;
 			g += (list[i].zone.lightColour.g - 0.5f) * dist;
 			b += (list[i].zone.lightColour.b - 0.5f) * dist;
-			list[i].tween = 0; }
+			list[i].tween = list[i].kill ? -1 : 0; }
 		
 		else {
 

@@ -154,12 +154,13 @@ public class LingoSay : MonoBehaviour {
 			TickPos(tickPos);
 
 			nextLingo = index;
-			state = LingoState.Open; }
+			state = LingoState.Open;
+			textTween = 0; }
     
         // END "Show:"
 
+        // A hide keeps textTween, so the Close branch fades the text from where it is.
         tween = Vector2.zero;
-        textTween = 0;
 
 		script.enabled = true; }
 

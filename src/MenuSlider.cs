@@ -133,7 +133,10 @@ public class MenuSlider : MonoBehaviour
 
 	public void ExternalUpdate() // called externally to work
 	{
-		if (gameDataLink.Length>0)
+		// A tripartite slider saves its step, as Start reads it back.
+		if (gameDataLink.Length>0 && snap == 2)
+			GameData.SetInt(gameDataLink, (int)Mathf.Clamp(GetValue()*3,0,2));
+		else if (gameDataLink.Length>0)
 			GameData.SetFloat(gameDataLink, GetValue());
 	}
 

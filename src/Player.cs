@@ -892,7 +892,7 @@ public class Player : MonoBehaviour
 		//Check if on top of enemy
 		float playerBottomY = trans.position.y;
 		// The top is lowered by 0.25, so landing slightly into the enemy still counts as a stomp.
-		float enemyTopY = e.cCollider.pos.y + e.cCollider.size.y*0.5f - 0.25f;
+		float enemyTopY = e.cCollider.pos.y + e.cCollider.size.y - 0.25f;
 		
 		if(playerBottomY > enemyTopY)
 		{			
@@ -1557,13 +1557,17 @@ public class Player : MonoBehaviour
 	public virtual void UpdateZones()
 	{
 		zoneForce = Vector3.zero;
-		// The list is read by index while ZoneExit may remove from it, which shifts later entries
-		// down during this loop.
 		for(int i=0;i<zoneList.Count;i++)
 		{
 			//Remove zone if deleted/disabled
 			if(!zoneList[i].uCollider.enabled)
+			{
+				// When ZoneExit removes the entry, the next zone moves into its index and is read next.
+				int count = zoneList.Count;
 				ZoneExit(zoneList[i]);
+				if(zoneList.Count < count)
+					i--;
+			}
 			else
 			{
 				switch(zoneList[i].zone)

@@ -33,6 +33,10 @@ public class Powerup : MonoBehaviour {
 		gameObject.layer = Layer.PICKUP;
 		gameObject.SetActive(true);
 		CancelInvoke("RespawnPowerup");
+		// A pickup cut off while regrowing is back at full size; one not yet started has no sprite.
+		scale = 1;
+		if(sprite)
+			sprite.scale = new Vector2(0.04f, 0.04f);
 		// Clamp so the regrow timer set up on pickup never starts with a near-zero delay.
 		if(respawnTime < 0.1f)
 			respawnTime = 0.1f;

@@ -278,8 +278,8 @@ public class SoundManager : MonoBehaviour
             music.audioSource.Stop();
         }
 
-        // Moves one step per tick, then snaps when within 0.05, so a step larger than 0.05 could
-        // go past the target and come back.
+        // Moves one step per tick, then snaps when within a step (at least 0.05), so a step that
+        // would go past the target and come back settles on it.
         if (!(currentV >= targetV))
         {
             currentV += tweenSpeed;
@@ -300,12 +300,12 @@ public class SoundManager : MonoBehaviour
             currentP -= tweenSpeed;
         }
 
-        if (!(Mathf.Abs(currentV - targetV) >= 0.05f))
+        if (!(Mathf.Abs(currentV - targetV) >= Mathf.Max(tweenSpeed, 0.05f)))
         {
             currentV = targetV;
         }
 
-        if (!(Mathf.Abs(currentP - targetP) >= 0.05f))
+        if (!(Mathf.Abs(currentP - targetP) >= Mathf.Max(tweenSpeed, 0.05f)))
         {
             currentP = targetP;
         }

@@ -147,7 +147,11 @@ public class TrailClass : MonoBehaviour
                     }
                 }
 
-                list[i].UpdateColour();
+                // Only copies have colours of their own; a reference trail shares the source's mesh.
+                if (stickyFrames)
+                {
+                    list[i].UpdateColour();
+                }
             }
         }
     }

@@ -511,10 +511,12 @@ public class Zone : MonoBehaviour
                     {
                         exAnim[i].Play(animName[i]);
                     }
-                    else if (exAnim[i].IsPaused(string.Empty) && tweenInSpeed > 0.99f) 
+                    else if (exAnim[i].IsPaused(string.Empty)) 
                     {
                         exAnim[i].Resume();
-                        state.speed = 1;
+                        // With a tween active, the speed is left alone for TweenIn to raise.
+                        if (tweenInSpeed > 0.99f) 
+                            state.speed = 1;
                     }
                 }
             }
@@ -679,9 +681,6 @@ public class Zone : MonoBehaviour
 
                     if (reactToEnemies) 
                     {				
-                        if (reactOnce) 
-                            doneOnce = true;
-					
                         // Pigeons skip the doneOnce check.
                         if (_ai.type == EnemyType.Pigeon)
                         { }
@@ -773,11 +772,11 @@ public class Zone : MonoBehaviour
         {
             if (anim[i] != null) 
             {
-                if (anim[i][anim[i].clip.name].speed >= 1) 
-                    anim[i][anim[i].clip.name].speed = 1;
+                if (anim[i][animName[i]].speed >= 1) 
+                    anim[i][animName[i]].speed = 1;
                 else 
                 {
-                    anim[i][anim[i].clip.name].speed += tweenInSpeed;
+                    anim[i][animName[i]].speed += tweenInSpeed;
                     go = false;
                 }
             }
@@ -813,16 +812,16 @@ public class Zone : MonoBehaviour
         {			
             if (anim[i] != null) 
             {
-                if (anim[i][anim[i].clip.name].speed <= 0) 
+                if (anim[i][animName[i]].speed <= 0) 
                 {
-                    anim[i][anim[i].clip.name].speed = 0;
+                    anim[i][animName[i]].speed = 0;
 					
                     if (exitBehaviour == zoneExitType.stopAnimWithTween) 
                         anim[i].Stop();
                 } 
                 else 
                 {
-                    anim[i][anim[i].clip.name].speed -= tweenOutSpeed;
+                    anim[i][animName[i]].speed -= tweenOutSpeed;
                     go = false;
                 }
             }

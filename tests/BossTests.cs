@@ -56,8 +56,10 @@ public class BossTests : SceneTest
 		Seconds(0.1f);
 		Assert.Equal("Dead", Program.State(ninja).ToString());
 		Assert.True(Game.script.slowMo);
-		Assert.True(Until(() => Jim.score == 200, 6));
-		Assert.True(Program.Private<bool>(Joe, "godmode"));
+		Assert.True(Until(() => Program.Private<bool>(Joe, "godmode"), 6));
+		// Jim is not in this game: he stays hidden and gets no bonus.
+		Assert.False(Jim.enabled);
+		Assert.Equal(0, Jim.score);
 		Joe.Hurt(false);
 		Assert.Equal(StateType.Normal, Joe.state);
 		// Under scripted control the button is not read: no more wrenches once it is let go.
@@ -139,7 +141,8 @@ public class BossTests : SceneTest
 		dado.Hit(Joe);
 		Seconds(0.05f);
 		Assert.True(Game.script.slowMo);
-		Assert.True(Program.Private<bool>(Joe, "godmode") && Program.Private<bool>(Jim, "godmode"));
+		Assert.True(Program.Private<bool>(Joe, "godmode"));
+		Assert.False(Jim.enabled);
 
 		Assert.True(Until(() => Game.script.gameState == GameState.UpdateGoalPanel, 12));
 		Assert.Equal(-5, Game.script.goalOffset);

@@ -24,6 +24,10 @@ public class EffectsTests : SceneTest
 		var alpha = shown[0].GetComponent<MeshFilter>().mesh.colors[0].a;
 		Play("frames 5");
 		Assert.True(shown[0].GetComponent<MeshFilter>().mesh.colors[0].a < alpha);
+		// Copies that share the ghost's mesh, without sticky frames, have no colours to fade.
+		Obj("Ghost").AddComponent<TrailClass>().type = TrailType.Static;
+		Play("frames 30");
+		Assert.Contains(TrailCopies("Ghost"), r => r.enabled && r.GetComponent<MeshFilter>().mesh == Obj("Ghost").GetComponent<MeshFilter>().mesh);
 		Obj("Ghost").renderer.enabled = false;
 		Play("frames 1");
 		Assert.DoesNotContain(copies, r => r.enabled);

@@ -152,6 +152,18 @@ public class EnemyTests : SceneTest
 	}
 
 	[Fact]
+	public void AReactOnceZoneTakesTheFirstEnemyThatEnters()
+	{
+		At(60);
+		var cop = Find<CopMini>("Cop Mini");
+		var trap = AddZone(zoneType.death, cop.trans.position.x, 1, 2, 2);
+		trap.reactOnce = true;
+		trap.reactToEnemies = true;
+		Assert.True(Until(() => cop.state == StateType.Dead, 0.5f));
+		Assert.True(trap.doneOnce);
+	}
+
+	[Fact]
 	public void AnEnemySensesAPlayerInItsBoxAndSeesHimOnlyInFront()
 	{
 		At(60);

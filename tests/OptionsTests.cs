@@ -54,6 +54,10 @@ public class OptionsTests : SceneTest
 		Tap("right");
 		Tap("right");
 		Assert.Equal(1f, GameData.GetSFXVolume(), 3);
+		// A three-step slider saves the step, as it reads it back.
+		Get<MenuSlider>("SFX Handle").snap = 2;
+		for (int i = 0; i < 4; i++) Tap("left");
+		Assert.Equal(1, GameData.GetInt(GameData.SFXVOLUME));
 	}
 
 	/// <summary>Stands in for the level selector that receives the selector's and the bumpers' messages.</summary>

@@ -51,9 +51,14 @@ public class PickupTests : SceneTest
 	{
 		WalkFrom(6.5f, 20);
 		Assert.Null(Obj("Extra Life"));
-		Play("place Joe 44 0", "frames 200");
-		Assert.Equal(3, Joe.lives);
+		// The hourglass is still regrowing, at no size, when he dies.
+		Play("place Joe 50 0", "frames 2");
+		Assert.Equal(0, Obj("Hourglass").GetComponent<exSprite>().scale.x);
+		Play("place Joe 44 0");
+		Assert.True(Until(() => Joe.lives == 3 && Joe.state == StateType.Normal, 12));
 		Assert.NotNull(Obj("Extra Life"));
+		Assert.Equal(Layer.PICKUP, Obj("Hourglass").layer);
+		Assert.Equal(0.04f, Obj("Hourglass").GetComponent<exSprite>().scale.x, 3);
 	}
 
 	[Fact]

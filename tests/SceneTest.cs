@@ -82,6 +82,19 @@ public abstract class SceneTest : IDisposable
 	}
 
 	protected static GameObject Obj(string name) { return GameObject.Find(name); }
+
+	/// <summary>A zone put into the running level, as a level's file would hold it: w by h about (x, y).</summary>
+	protected static Zone AddZone(zoneType type, float x, float y, float w, float h, GameObject animated = null, string clip = null)
+	{
+		var g = new GameObject("Added Zone");
+		g.transform.position = new Vector3(x, y, 0);
+		g.AddComponent<BoxCollider>().size = new Vector3(w, h, 1);
+		var z = g.AddComponent<Zone>();
+		z.zone = type;
+		z.animObj = animated == null ? new GameObject[0] : new[] { animated };
+		z.clipText = clip == null ? new string[0] : new[] { clip };
+		return z;
+	}
 	protected static T Get<T>(string name) where T : Component { return Obj(name).GetComponent<T>(); }
 	protected static void Click(string name) { Program.Click(Obj(name)); }
 	protected static void Tap(string key) { Program.Run("tap " + key); }

@@ -53,9 +53,16 @@ public class SoundTests : SceneTest
 	public void ANewClipWaitsForTheOldOneToFadeOutThenFadesIn()
 	{
 		Start("Level_01");
-		SoundManager.script.PlayMusic(new AudioClip("A", 60), 1, 1, 0.5f, Vector3.zero, true);
+		var a = new AudioClip("A", 60);
+		SoundManager.script.PlayMusic(a, 1, 1, 0.5f, Vector3.zero, true);
 		Seconds(2);
 		Assert.Equal(1, Music().volume, 2);
+		// A fade whose step overshoots the target still settles on it.
+		SoundManager.script.PlayMusic(a, 0.5f, 1, 0.1f, Vector3.zero, true);
+		Seconds(1);
+		Assert.Equal(0.5f, Music().volume, 2);
+		SoundManager.script.PlayMusic(a, 1, 1, 0.5f, Vector3.zero, true);
+		Seconds(1);
 		SoundManager.script.PlayMusic(new AudioClip("B", 60), 0.5f, 1, 0.5f, Vector3.zero, true);
 		Seconds(0.25f);
 		Assert.Equal("A", Music().clip.name);

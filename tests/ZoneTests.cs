@@ -107,7 +107,11 @@ public class ZoneTests : SceneTest
 	public void AnAnimateZonePlaysItsClipAndRampsItDownOnExitAndUpOnReentry()
 	{
 		Level();
-		var turn = Get<Animation>("Windmill")["Windmill Turn"];
+		// The windmill's own default clip is another one: the ramps still drive the zone's clip.
+		var mill = Get<Animation>("Windmill");
+		mill.AddClip(mill.clip);
+		mill.AddClip(mill.clip = new AnimationClip("Windmill Still", 1, WrapMode.Loop));
+		var turn = mill["Windmill Turn"];
 		Assert.False(Get<Animation>("Windmill").isPlaying);
 		Play("place Joe 41 0", "frames 5");
 		Assert.True(Get<Animation>("Windmill").isPlaying);
@@ -119,6 +123,18 @@ public class ZoneTests : SceneTest
 		Assert.InRange(turn.speed, 0.1f, 0.9f);
 		Play("frames 40");
 		Assert.Equal(1, turn.speed);
+
+		// A sprite clip paused on the way out plays on again on the way back in, tween or not.
+		var flag = Get<exSpriteAnimation>("Checkpoint");
+		var wave = AddZone(zoneType.animate, 27, 1, 1, 2, flag.gameObject, "Flag_Wave");
+		wave.tweenInSpeed = 0.25f;
+		wave.exitBehaviour = zoneExitType.pauseAnim;
+		Play("place Joe 27 0", "frames 5");
+		Assert.True(flag.IsPlaying("Flag_Wave"));
+		Play("place Joe 25 0", "frames 5");
+		Assert.True(flag.IsPaused("Flag_Wave"));
+		Play("place Joe 27 0", "frames 10");
+		Assert.True(flag.IsPlaying("Flag_Wave"));
 	}
 
 	[Fact]
@@ -164,6 +180,14 @@ public class ZoneTests : SceneTest
 		Play("place Joe 50.5 0", "frames 30");
 		Assert.Equal(0.9f, Joe.sprite.color.r, 2);
 		Assert.Equal(0.4f, Joe.sprite.color.g, 2);
+		Play("place Joe 47 0", "frames 30");
+		Assert.Equal(0.5f, Joe.sprite.color.r, 2);
+		// A point light weighs by distance, and lets go of him once he has left it.
+		var light = Get<Zone>("Red Light");
+		light.zoneLight = LightClassType.Point;
+		light.oldRadius = 6;
+		Play("place Joe 50.5 0", "frames 30");
+		Assert.InRange(Joe.sprite.color.r, 0.7f, 0.89f);
 		Play("place Joe 47 0", "frames 30");
 		Assert.Equal(0.5f, Joe.sprite.color.r, 2);
 	}
