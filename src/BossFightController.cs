@@ -203,10 +203,14 @@ public class BossFightController : MonoBehaviour
 			oldBossHealth = boss.health;
 			if(oldBossHealth < 1){
 				// Only the players in the game get the bonus and finish the level.
-				if(Player.joeScript.enabled) Player.joeScript.score += 200; // Add 200 bonus points
-				if(Player.jimScript.enabled) Player.jimScript.score += 200; // Add 200 bonus points
-				if(Player.joeScript.enabled) Player.joeScript.SendMessage("BossComplete");
-				if(Player.jimScript.enabled) Player.jimScript.SendMessage("BossComplete");
+				if(Player.joeScript.enabled){
+					Player.joeScript.score += 200; // Add 200 bonus points
+					Player.joeScript.SendMessage("BossComplete");
+				}
+				if(Player.jimScript.enabled){
+					Player.jimScript.score += 200; // Add 200 bonus points
+					Player.jimScript.SendMessage("BossComplete");
+				}
 				KillAll();
 				
 				CancelInvoke();

@@ -133,11 +133,14 @@ public class MenuSlider : MonoBehaviour
 
 	public void ExternalUpdate() // called externally to work
 	{
-		// A tripartite slider saves its step, as Start reads it back.
-		if (gameDataLink.Length>0 && snap == 2)
-			GameData.SetInt(gameDataLink, (int)Mathf.Clamp(GetValue()*3,0,2));
-		else if (gameDataLink.Length>0)
-			GameData.SetFloat(gameDataLink, GetValue());
+		if (gameDataLink.Length>0)
+		{
+			// A tripartite slider saves its step, as Start reads it back.
+			if (snap == 2)
+				GameData.SetInt(gameDataLink, (int)Mathf.Clamp(GetValue()*3,0,2));
+			else
+				GameData.SetFloat(gameDataLink, GetValue());
+		}
 	}
 
 	public void Drag(Vector3 hitPos) {
