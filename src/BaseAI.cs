@@ -889,8 +889,8 @@ public class BaseAI : MonoBehaviour
 		{
 			// Clear means outside a box of 0.6 * units each side of the camera; lying exactly on
 			// the edge counts as outside.
-			Vector2 size   = (Vector2)(Render.script.units * 0.6f);
-			Vector2 pos    = (Vector2)Render.script.trans.position;
+			Vector2 size   = Render.script.units * 0.6f;
+			Vector2 pos    = Render.script.trans.position;
 			
 			//if the enemy outside of the Render's range of view
 			if(((pos.x + size.x) <= startPos.x) || ((pos.x - size.x) >= startPos.x) ||
@@ -1083,10 +1083,10 @@ public class BaseAI : MonoBehaviour
 		{
 			// Shadows the vel field. For an enemy directly right of the blast, (1, 0) becomes (1,
 			// 1) * 64 = (64, 64).
-			Vector2 vel = (Vector2)(trans.position - ParticleFX.explosion.flail.pos).normalized;
+			Vector2 vel = (trans.position - ParticleFX.explosion.flail.pos).normalized;
 			vel.y = 1.0f;
 			
-			AddForce((Vector3)vel * 64.0f);
+			AddForce(vel * 64.0f);
 			// Refreshed each frame within range, so burning lasts 1.2 s after the enemy leaves it.
 			burnTime = 1.2f;
 			

@@ -313,12 +313,12 @@ public class CopMini : BaseAI
 			localPos.x =  Mathf.Abs(localPos.x);
 		shootTrans.localPosition = localPos;
 
-		Vector2 spawnPos = (Vector2)shootTrans.position;
+		Vector2 spawnPos = shootTrans.position;
 		// Direction is facing-right or facing-left rotated by the body's z tilt, so shots follow
 		// slopes; 16 is the bullet speed.
 		Vector3 angle    = Quaternion.Euler( 0, 0, trans.eulerAngles.z ) * (Vector3.right*facing);                         
 		
-		ParticleFX.script.SpawnBullet( spawnPos, (Vector2)angle*16, trans.eulerAngles.z, cLight );
+		ParticleFX.script.SpawnBullet( spawnPos, angle*16, trans.eulerAngles.z, cLight );
 	}
 	
 	public override void UpdateDead()

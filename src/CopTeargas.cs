@@ -176,10 +176,10 @@ public class CopTeargas : BaseAI
 		
 		// Local offset is added without the parent's rotation or scale, so it is exact only while
 		// the enemy is untilted and unscaled.
-		Vector2 spawnPos = (Vector2)( trans.position + shootTrans.localPosition );
+		Vector2 spawnPos = trans.position + shootTrans.localPosition;
 		Vector3 shootAngle    = Quaternion.Euler( 0, 0, trans.eulerAngles.z + angle*facing ) * (Vector3.right*facing);                         
 		
-		ParticleFX.script.TeargasCan( spawnPos, (Vector2)shootAngle*speed, cLight );
+		ParticleFX.script.TeargasCan( spawnPos, shootAngle*speed, cLight );
 	}
 	
 	public override void UpdateDead()
@@ -189,8 +189,8 @@ public class CopTeargas : BaseAI
 	
 	public override void Vibrate()
 	{
-		var renderPos = (Vector2)Render.script.trans.position;
-		var localPos  = (Vector2)(trans.position + (Vector3) new Vector2(0,2));
+		Vector2 renderPos = Render.script.trans.position;
+		Vector2 localPos  = trans.position + new Vector3(0,2);
 		// Shake and volume fall off linearly, from full at the camera to zero at 10 units from a
 		// point 2 units above the cop.
 		var dist      = 1.0f - Mathf.Clamp01( Vector2.Distance(renderPos, localPos) * 0.1f );

@@ -231,7 +231,7 @@ public class FatNinja : BaseAI {
 				//Roll again
 				else if(Random.Range(0,100) < 10) {
 					FacePlayer();
-					Roll((int)Mathf.Sign((float)facing), 1.0f);
+					Roll((int)Mathf.Sign(facing), 1.0f);
 				}
 				//Idle
 				else {

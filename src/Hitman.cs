@@ -137,7 +137,7 @@ public class Hitman : BaseAI {
 		
 		bool aggroBool = Aggro();
 		Vector3 aggroPos = AggroPos();
-		Vector2 aggroOffset = new Vector3(Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y));
+		Vector2 aggroOffset = new Vector2(Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y));
 		
 		FacePlayer();
 		if (!cloaked){
@@ -222,10 +222,10 @@ public class Hitman : BaseAI {
 
 		// Bullet starts at the body position plus the mirrored offset. Facing -1 gives an offset
 		// of (-1, 0.64).
-		Vector2 pos = (Vector2)(trans.position + shootTrans.localPosition);
+		Vector2 pos = trans.position + shootTrans.localPosition;
 		// Direction is along facing, rotated by the body's z angle. Speed is 24.
-		Vector3 dir = (Quaternion.Euler(0, 0, trans.eulerAngles.z) * (Vector3.right * facing));
-		ParticleFX.script.SpawnBullet(pos, (Vector2)(dir * 24), (trans.eulerAngles.z), cLight);
+		Vector3 dir = Quaternion.Euler(0, 0, trans.eulerAngles.z) * (Vector3.right * facing);
+		ParticleFX.script.SpawnBullet(pos, dir * 24, trans.eulerAngles.z, cLight);
 		sound.PlaySound(2, trans.position);
 	}
 
@@ -243,11 +243,11 @@ public class Hitman : BaseAI {
 
 	public override void Vibrate()
 	{
-		Vector2 screen = (Vector2)Render.script.trans.position;
-		Vector2 enemy = (Vector2)(trans.position + new Vector3(0, 2));
+		Vector2 screen = Render.script.trans.position;
+		Vector2 enemy = trans.position + new Vector3(0, 2);
 		// Strength falls off linearly from the point 2 units above the enemy to the camera. It is
 		// 0 at 10 units or more. At 4 units mag is 0.6: shake +0.18, volume 0.48.
-		float mag = 1 - Mathf.Clamp01((Vector2.Distance(screen, enemy)) * 1 / 10);
+		float mag = 1 - Mathf.Clamp01(Vector2.Distance(screen, enemy) / 10);
 
 		CameraManager.script.shakeSpeed.y = CameraManager.script.shakeSpeed.y + (mag * 0.3f);
 		sound.PlaySound(1, trans.position, (mag * 0.8f), -0.5f);

@@ -131,7 +131,7 @@ public class MafiaMedium : BaseAI {
 	public override void UpdateChase(){
 		SayRandom(EnemySay.Combat);
 		Vector3 aggroPos = AggroPos();
-		Vector2 aggroOffset = new Vector3(Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y));
+		Vector2 aggroOffset = new Vector2(Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y));
 
 		// Boredom builds only while the player is outside the aggro box. After 5 s it gives up and
 		// idles for 3 s.

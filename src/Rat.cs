@@ -53,7 +53,7 @@ public class Rat:BaseAI {
 		SayRandom (EnemySay.Idle);
 		cCollider.SetSize (0.6f,0.65f);
 		// Offset follows sprite.scale.x so the collider stays in front when the sprite is flipped.
-		cCollider.SetOffset ((float )(0.2 * Mathf.Sign (sprite.scale.x)),0.65f);
+		cCollider.SetOffset (0.2f * Mathf.Sign (sprite.scale.x),0.65f);
 		PlayIdle ();
 		
 		if (hurtBy) {
@@ -73,7 +73,7 @@ public class Rat:BaseAI {
 	public override void  UpdatePatrol (){
 		
 		cCollider.SetSize(0.8f,0.55f);
-		cCollider.SetOffset((float )(0.35 * Mathf.Sign(sprite.scale.x)),0.55f);
+		cCollider.SetOffset(0.35f * Mathf.Sign(sprite.scale.x),0.55f);
 		PlayWalk ();
 		
 		if(hurtBy){
@@ -116,7 +116,7 @@ public class Rat:BaseAI {
 		
 		SayRandom (EnemySay.Combat);
 		cCollider.SetSize (0.8f,0.55f);
-		cCollider.SetOffset ((float)(0.35 * Mathf.Sign (sprite.scale.x)),0.55f);
+		cCollider.SetOffset (0.35f * Mathf.Sign (sprite.scale.x),0.55f);
 		
 		// wall leash
 		if (leash) {
@@ -202,7 +202,7 @@ public class Rat:BaseAI {
 	}
 	public override void  UpdateAttack (){
 		cCollider.SetSize (0.9f,0.55f);
-		cCollider.SetOffset ((float)(0.4f * Mathf.Sign (sprite.scale.x)),0.55f);
+		cCollider.SetOffset (0.4f * Mathf.Sign (sprite.scale.x),0.55f);
 		CancelMovement ();
 		PlayAttack ();
 		
