@@ -160,7 +160,7 @@ public class BikerHeavy : BaseAI {
 		if (dist.x > aggroRangeX || dist.y > aggroRangeY) {
 			// Boredom counts up in seconds only while the target is out of range; any frame in
 			// range clears it.
-			boredTime = boredTime + 1 * Engine.dt;;
+			boredTime = boredTime + 1 * Engine.dt;
 			if(boredTime > 5) {
 				StopPlaying();
 				CancelMovement();

@@ -201,7 +201,7 @@ public class BikerMini : BaseAI
 		if (hurtBy)	Hurt ();
 		else
 		{			
-			var aggroed = Aggro ();
+			Aggro ();
 			var aggroPos = AggroPos ();
 			var dist = new Vector2 (Mathf.Abs(aggroPos.x - trans.position.x),Mathf.Abs(aggroPos.y - trans.position.y));
 			
@@ -321,7 +321,7 @@ public class BikerMini : BaseAI
 		if (hurtBy)	Hurt ();
 		else
 		{
-			var aggroed = Aggro ();
+			Aggro ();
 			var aggroPos = AggroPos ();
 			var dist = new Vector2 (Mathf.Abs(aggroPos.x - trans.position.x),Mathf.Abs(aggroPos.y - trans.position.y));
 			
@@ -357,25 +357,22 @@ public class BikerMini : BaseAI
 		// faces.
 		if (facing < 0)
 		{
-			var flippedX = -Mathf.Abs(shootTrans.localPosition.x);
 			var localPos = shootTrans.localPosition;
-			localPos.x = flippedX;
+			localPos.x = -Mathf.Abs(localPos.x);
 			shootTrans.localPosition = localPos;
 		}
 		
 		else
 		{
-			var x = Mathf.Abs(shootTrans.localPosition.x);
 			var localPos = shootTrans.localPosition;
-			localPos.x = x;
+			localPos.x = Mathf.Abs(localPos.x);
 			shootTrans.localPosition = localPos;
 		}
-		var tipPos = shootTrans.position;
 		// Rotating by the body's z tilt keeps knives aligned with the sprite on slopes.
 		var dir = Quaternion.Euler (0,0,trans.eulerAngles.z) * (Vector3.right * facing);
 
 		
-		pos = tipPos;
+		pos = shootTrans.position;
 		// Knife speed is 16 units per second along the facing direction.
 		vel = dir * 16;
         

@@ -50,9 +50,8 @@ public class CopMini : BaseAI
 		
 		// Nudging z 0.005 toward the camera keeps this sprite drawn in front of others placed at
 		// the same depth.
-		var newZ = trans.position.z - 0.005f;
 		Vector3 pos = trans.position;
-		pos.z = newZ;
+		pos.z -= 0.005f;
 		trans.position = pos;
 	}
 	
@@ -179,7 +178,7 @@ public class CopMini : BaseAI
 			Hurt();
 		else
 		{
-			bool test = Aggro();
+			Aggro();
 			var pos  = AggroPos();
 	
 			Vector2 diffPlayerPos = new Vector2( Mathf.Abs(pos.x - trans.position.x), Mathf.Abs(pos.y - trans.position.y) );
@@ -282,7 +281,7 @@ public class CopMini : BaseAI
 			Hurt();
 		else
 		{
-			bool test = Aggro();
+			Aggro();
 			var pos  = AggroPos();
 	
 			Vector2 diffPlayerPos = new Vector2( Mathf.Abs(pos.x - trans.position.x), Mathf.Abs(pos.y - trans.position.y) );

@@ -353,7 +353,7 @@ public class DadoBot : BaseAI {
 	
 	
 	public override void CheckPunchRange() {
-		bool aggro = Aggro();
+		Aggro();
 		Vector3 aggroPos = AggroPos();
 		Vector2 dist = new Vector2(Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y));
 		bool below = false;
@@ -383,7 +383,7 @@ public class DadoBot : BaseAI {
 	}
 	
 	public override void UpdateIdle() {
-		bool aggro = Aggro();
+		Aggro();
 		
 		// Dropping below y 32 forces a fly back up, as does a flyASAP request left by Fall.
 		if (flyASAP || trans.position.y < 32) {
@@ -781,9 +781,8 @@ public class DadoBot : BaseAI {
 			if(Physics.Raycast(pos, dir, out hit, 200, Mask.ALLPLATFORMS)) {
 				// Beam length scales at 0.05 per unit of distance, so a wall 20 units away gives a
 				// y scale of 1.
-				float x = hit.distance * 0.05f;
 				Vector2 beamScale = laser.sprite.scale;
-				beamScale.y = x;
+				beamScale.y = hit.distance * 0.05f;
 				laser.sprite.scale = beamScale;
 				Vector2 trailScale = laserTrail.sprite.scale;
 				trailScale.y = laser.sprite.scale.y;
@@ -925,11 +924,9 @@ public class DadoBot : BaseAI {
 	
 	//=============================> DEAD
 	public override void UpdateDead() {
-		bool disableSlowMo = true;
 		slowMoTime -= 1 * Engine.dt;
-		// This comparison passes only while slow motion is still on, so the death line is said
-		// once.
-		if(slowMoTime < 0 && Game.script.slowMo == disableSlowMo) {
+		// This check passes only while slow motion is still on, so the death line is said once.
+		if(slowMoTime < 0 && Game.script.slowMo) {
 			Game.script.slowMo = false;
 			DadoSay(Random.Range(10, 13), 0);
 		}

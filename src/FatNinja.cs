@@ -151,8 +151,7 @@ public class FatNinja : BaseAI {
 	public override void Jump() {
 		// Aggro range is widened only for this call so the jump always targets a player, then
 		// restored.
-		Vector2 origAggro;
-		origAggro			= new Vector2(aggroRangeX, aggroRangeY);
+		Vector2 origAggro	= new Vector2(aggroRangeX, aggroRangeY);
 		aggroRangeX			= 100;
 		aggroRangeY			= 100;
 		PlayAnim("Fat ninja jump", 2.0f);
@@ -295,11 +294,10 @@ public class FatNinja : BaseAI {
 	//====================
 	public override void UpdateDead() {
 		//Turn off slowmo for boss battle
-		bool sTrue = true;
 		// Slow motion ends 2 seconds after death; non-boss deaths start slowMoTime at -1 so this
 		// does nothing.
 		slowMoTime = slowMoTime-1.0f*Engine.dt;
-		if(slowMoTime < 0 && Game.script.slowMo == sTrue) Game.script.slowMo = false;
+		if(slowMoTime < 0 && Game.script.slowMo) Game.script.slowMo = false;
 		if(!Playing()) {
 			//Boss battle
 			if(bossMode) {
@@ -321,7 +319,7 @@ public class FatNinja : BaseAI {
 	}
 	//====================
 	public override bool ShouldBlock() {
-		bool  check	= Aggro();
+		Aggro();
 		Vector3 aPos	= AggroPos();
 		float  dmx	= Mathf.Abs(aPos.x-trans.position.x);
 		float  dmy	= Mathf.Abs(aPos.y-trans.position.y);

@@ -65,7 +65,7 @@ public class Rat:BaseAI {
 			state = StateType.Attack1;
 			// -1 lets the chase logic start fresh once the attack animation ends.
 			stateTime = -1;
-		}else if (!(stateTime >= 0)) {  // short time delay before resuming patrol
+		}else if (stateTime < 0) {  // short time delay before resuming patrol
 			state = StateType.Patrol;
 		}
 		
@@ -160,7 +160,7 @@ public class Rat:BaseAI {
 			
 			// Skipped after a wall hit so the wall decision above is not overwritten in the same
 			// frame.
-			if(!(wallCollision != 0) && yDist>1.5f){						
+			if(wallCollision == 0 && yDist>1.5f){						
 				if(Random.Range(0,100)<30){
 					state=StateType.Attack1;
 					stateTime=Random.Range(0.8f,1.5f);
@@ -172,7 +172,7 @@ public class Rat:BaseAI {
 			}
 			
 			
-			if(!(wallCollision != 0) && yDist<=1.5f && xDist > 0.8f){
+			if(wallCollision == 0 && yDist<=1.5f && xDist > 0.8f){
 				PlayRun();
 				MoveTo(aggroPos.x,runSpeed);
 				stateTime=-1;

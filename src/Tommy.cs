@@ -41,8 +41,7 @@ public class Tommy : BaseAI
 		shootTrans.parent = trans;
 		shootTrans.localPosition = new Vector3(1.0f, 0.8f);
 
-		float z = trans.position.z - 0.005f;
-		Vector3 pos = trans.position; pos.z = z;  trans.position = pos;
+		Vector3 pos = trans.position; pos.z -= 0.005f;  trans.position = pos;
 	}
 	
 	public override void Reset()
@@ -218,11 +217,9 @@ public class Tommy : BaseAI
 		
 		// Make it so bullet will always come from the tip of the gun, even if Tommy is facing opposite directions
 		if(facing < 0){
-			float x = -Mathf.Abs(shootTrans.localPosition.x);
-			Vector3 pos = shootTrans.localPosition; pos.x = x; shootTrans.localPosition = pos;}
+			Vector3 pos = shootTrans.localPosition; pos.x = -Mathf.Abs(pos.x); shootTrans.localPosition = pos;}
 		else{
-			float x = Mathf.Abs(shootTrans.localPosition.x);
-			Vector3 pos = shootTrans.localPosition; pos.x = x; shootTrans.localPosition = pos;}
+			Vector3 pos = shootTrans.localPosition; pos.x = Mathf.Abs(pos.x); shootTrans.localPosition = pos;}
 
 		Vector2 pos2 = shootTrans.position;
 		Vector3 towards = Quaternion.Euler(0,0,trans.eulerAngles.z) * (Vector3.right * facing);
