@@ -427,15 +427,15 @@ public class BikerHeavy : BaseAI {
 		if (!allowVibrate)
 			return;
 
-		Vector2 vec = Render.script.trans.position;
-		Vector2 v2 = trans.position + new Vector3(0,2,0);
+		Vector2 renderPos = Render.script.trans.position;
+		Vector2 abovePos = trans.position + new Vector3(0,2,0);
 		// Strength drops linearly with distance from the render origin to a point 2 above the
 		// enemy; at 10 units or more it is zero.
-		float f = 1 - Mathf.Clamp01(Vector2.Distance (vec, v2) * 0.1f);
+		float strength = 1 - Mathf.Clamp01(Vector2.Distance (renderPos, abovePos) * 0.1f);
 
-		CameraManager.script.shakeSpeed.y += f * 0.3f;
+		CameraManager.script.shakeSpeed.y += strength * 0.3f;
 
-		sound.PlaySound (1, trans.position, f * 0.8f, -0.5f);
+		sound.PlaySound (1, trans.position, strength * 0.8f, -0.5f);
 
 	}
 

@@ -468,13 +468,13 @@ public class CopHeavy : BaseAI
 	public override void Vibrate ()
 	{
 		//Shake
-		var heavyPos = new Vector2 (Render.script.trans.position.x,Render.script.trans.position.y);
-		var trueHeavyPos = new Vector2 (trans.position.x,trans.position.y + 2);
+		var renderPos = new Vector2 (Render.script.trans.position.x,Render.script.trans.position.y);
+		var abovePos = new Vector2 (trans.position.x,trans.position.y + 2);
 		// Shake scales down with distance from the camera: 0 units gives 1, 5 units gives 0.5, 10
 		// or more gives nothing.
-		var distance = 1 - Mathf.Clamp01 (Vector2.Distance (heavyPos, trueHeavyPos) * 0.1f);
-		CameraManager.script.shakeSpeed.y += distance * 0.3f;		
-		sound.PlaySound (1,trans.position,distance * 0.8f,-0.5f);
+		var strength = 1 - Mathf.Clamp01 (Vector2.Distance (renderPos, abovePos) * 0.1f);
+		CameraManager.script.shakeSpeed.y += strength * 0.3f;		
+		sound.PlaySound (1,trans.position,strength * 0.8f,-0.5f);
 	}
 	
 	public override void PlayIdle ()

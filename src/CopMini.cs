@@ -179,9 +179,9 @@ public class CopMini : BaseAI
 		else
 		{
 			Aggro();
-			var pos  = AggroPos();
+			var aggroPos  = AggroPos();
 	
-			Vector2 diffPlayerPos = new Vector2( Mathf.Abs(pos.x - trans.position.x), Mathf.Abs(pos.y - trans.position.y) );
+			Vector2 diffPlayerPos = new Vector2( Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y) );
 			
 			// Against a wall the cop runs back toward its start point instead of trying to back
 			// away further.
@@ -282,9 +282,9 @@ public class CopMini : BaseAI
 		else
 		{
 			Aggro();
-			var pos  = AggroPos();
+			var aggroPos  = AggroPos();
 	
-			Vector2 diffPlayerPos = new Vector2( Mathf.Abs(pos.x - trans.position.x), Mathf.Abs(pos.y - trans.position.y) );
+			Vector2 diffPlayerPos = new Vector2( Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y) );
 
 			// If the player closes within 4 units mid-shot, the attack is abandoned for Escape.
 			if( diffPlayerPos.x < 4 )
@@ -315,9 +315,9 @@ public class CopMini : BaseAI
 		Vector2 spawnPos = shootTrans.position;
 		// Direction is facing-right or facing-left rotated by the body's z tilt, so shots follow
 		// slopes; 16 is the bullet speed.
-		Vector3 angle    = Quaternion.Euler( 0, 0, trans.eulerAngles.z ) * (Vector3.right*facing);                         
+		Vector3 dir    = Quaternion.Euler( 0, 0, trans.eulerAngles.z ) * (Vector3.right*facing);                         
 		
-		ParticleFX.script.SpawnBullet( spawnPos, angle*16, trans.eulerAngles.z, cLight );
+		ParticleFX.script.SpawnBullet( spawnPos, dir*16, trans.eulerAngles.z, cLight );
 	}
 	
 	public override void UpdateDead()

@@ -177,9 +177,9 @@ public class CopTeargas : BaseAI
 		// Local offset is added without the parent's rotation or scale, so it is exact only while
 		// the enemy is untilted and unscaled.
 		Vector2 spawnPos = trans.position + shootTrans.localPosition;
-		Vector3 shootAngle    = Quaternion.Euler( 0, 0, trans.eulerAngles.z + angle*facing ) * (Vector3.right*facing);                         
+		Vector3 shootDir    = Quaternion.Euler( 0, 0, trans.eulerAngles.z + angle*facing ) * (Vector3.right*facing);                         
 		
-		ParticleFX.script.TeargasCan( spawnPos, shootAngle*speed, cLight );
+		ParticleFX.script.TeargasCan( spawnPos, shootDir*speed, cLight );
 	}
 	
 	public override void UpdateDead()
@@ -190,13 +190,13 @@ public class CopTeargas : BaseAI
 	public override void Vibrate()
 	{
 		Vector2 renderPos = Render.script.trans.position;
-		Vector2 localPos  = trans.position + new Vector3(0,2);
+		Vector2 abovePos  = trans.position + new Vector3(0,2);
 		// Shake and volume fall off linearly, from full at the camera to zero at 10 units from a
 		// point 2 units above the cop.
-		var dist      = 1.0f - Mathf.Clamp01( Vector2.Distance(renderPos, localPos) * 0.1f );
+		var strength      = 1.0f - Mathf.Clamp01( Vector2.Distance(renderPos, abovePos) * 0.1f );
 		
-		CameraManager.script.shakeSpeed.y += dist*0.3f;
-		sound.PlaySound( 1, trans.position, dist*0.8f, -0.5f );
+		CameraManager.script.shakeSpeed.y += strength*0.3f;
+		sound.PlaySound( 1, trans.position, strength*0.8f, -0.5f );
 	}
 	
 	public override void PlayIdle()

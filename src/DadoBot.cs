@@ -356,12 +356,12 @@ public class DadoBot : BaseAI {
 		Aggro();
 		Vector3 aggroPos = AggroPos();
 		Vector2 dist = new Vector2(Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y));
-		bool below = false;
+		bool above = false;
 		if(aggroPos.y > trans.position.y + 2)
-			below = true;
+			above = true;
 		// An uppercut needs a player more than 2 units above, within 6 horizontally, and only
 		// while enraged. Otherwise a near, level player is punched.
-		if(dist.x < 6 && below && rageTime > 0.01f)
+		if(dist.x < 6 && above && rageTime > 0.01f)
 			Uppercut();
 		else if(dist.x < 5 && dist.y < 2)
 			Punch();
@@ -886,17 +886,17 @@ public class DadoBot : BaseAI {
 	public override int NearestWayPoint() {
 		Aggro();
 		// Waypoint 4 is returned if no waypoint is closer than 9999 units.
-		int n = 4;
-		float l = 9999;
+		int nearest = 4;
+		float nearestDist = 9999;
 		Vector3 aggroPos = AggroPos();
 		for (int i = 0; i < waypoint.Length; i++) {
 			float dist = Vector3.Distance(aggroPos, waypoint[i].position);
-			if(dist < l) {
-				n = i;
-				l = dist;
+			if(dist < nearestDist) {
+				nearest = i;
+				nearestDist = dist;
 			}
 		}
-		return n;
+		return nearest;
 	}
 	
 	public override void Thrusters() {

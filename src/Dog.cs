@@ -117,8 +117,8 @@ public class Dog : BaseAI {
         // between them the dog keeps its current move.
         if(stateTime < 0 || atTarget) {
             Vector3 target = AggroPos();
-            float   dmx    = Mathf.Abs(trans.position.x-target.x);
-            float   dmy    = Mathf.Abs(trans.position.y-target.y);
+            float   xDist    = Mathf.Abs(trans.position.x-target.x);
+            float   yDist    = Mathf.Abs(trans.position.y-target.y);
             if(wallCollision != 0) {
                 //Try to attack
                 if(Random.Range(0,100) < 40) {
@@ -136,7 +136,7 @@ public class Dog : BaseAI {
                 }
             }
             //Player at a different height
-            if(wallCollision == 0 && dmy > 1.5f) {
+            if(wallCollision == 0 && yDist > 1.5f) {
                 //Randomly attack instead
                 if(Random.Range(0,100) < 30) {
                     state       = StateType.Attack1;
@@ -150,7 +150,7 @@ public class Dog : BaseAI {
                 }
             }
             //Too far away in x
-            if(wallCollision == 0 && dmy <= 1.5f && dmx > 0.8f) {
+            if(wallCollision == 0 && yDist <= 1.5f && xDist > 0.8f) {
                     PlayRun();
                     MoveTo(target.x, runSpeed);
                     stateTime   = -1;

@@ -320,12 +320,12 @@ public class FatNinja : BaseAI {
 	//====================
 	public override bool ShouldBlock() {
 		Aggro();
-		Vector3 aPos	= AggroPos();
-		float  dmx	= Mathf.Abs(aPos.x-trans.position.x);
-		float  dmy	= Mathf.Abs(aPos.y-trans.position.y);
+		Vector3 aggroPos	= AggroPos();
+		float  xDist	= Mathf.Abs(aggroPos.x-trans.position.x);
+		float  yDist	= Mathf.Abs(aggroPos.y-trans.position.y);
 		// Blocks when the player is within 4 units in x but more than 1.5 above or below, the
 		// usual case of a player jumping onto it.
-		if(dmx < 4 && dmy > 1.5f) return true;
+		if(xDist < 4 && yDist > 1.5f) return true;
 		return false;
 	}
 	//====================

@@ -135,7 +135,7 @@ public class Hitman : BaseAI {
 		// sneak as well.
 		if (originalColour.a < 0.999f) return;
 		
-		bool aggroBool = Aggro();
+		bool aggroed = Aggro();
 		Vector3 aggroPos = AggroPos();
 		Vector2 aggroOffset = new Vector2(Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y));
 		
@@ -167,7 +167,7 @@ public class Hitman : BaseAI {
 			}
 		}
 
-		if (!aggroBool) {
+		if (!aggroed) {
 			if (boredTime > 5) Idle();
 		} else boredTime = 0;
 	}
@@ -243,14 +243,14 @@ public class Hitman : BaseAI {
 
 	public override void Vibrate()
 	{
-		Vector2 screen = Render.script.trans.position;
-		Vector2 enemy = trans.position + new Vector3(0, 2);
+		Vector2 renderPos = Render.script.trans.position;
+		Vector2 abovePos = trans.position + new Vector3(0, 2);
 		// Strength falls off linearly from the point 2 units above the enemy to the camera. It is
-		// 0 at 10 units or more. At 4 units mag is 0.6: shake +0.18, volume 0.48.
-		float mag = 1 - Mathf.Clamp01(Vector2.Distance(screen, enemy) / 10);
+		// 0 at 10 units or more. At 4 units strength is 0.6: shake +0.18, volume 0.48.
+		float strength = 1 - Mathf.Clamp01(Vector2.Distance(renderPos, abovePos) / 10);
 
-		CameraManager.script.shakeSpeed.y = CameraManager.script.shakeSpeed.y + (mag * 0.3f);
-		sound.PlaySound(1, trans.position, (mag * 0.8f), -0.5f);
+		CameraManager.script.shakeSpeed.y = CameraManager.script.shakeSpeed.y + (strength * 0.3f);
+		sound.PlaySound(1, trans.position, (strength * 0.8f), -0.5f);
 	}
 
 	public override void PlayAnim(string s, float speed)

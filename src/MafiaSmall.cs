@@ -180,8 +180,8 @@ public class MafiaSmall : BaseAI
 	{
 		SayRandom(EnemySay.Combat);
 
-		Vector3 targetPos = AggroPos();
-		Vector2 targetDistance = new Vector2(Mathf.Abs(targetPos.x - trans.position.x), Mathf.Abs(targetPos.y - trans.position.y));
+		Vector3 aggroPos = AggroPos();
+		Vector2 targetDistance = new Vector2(Mathf.Abs(aggroPos.x - trans.position.x), Mathf.Abs(aggroPos.y - trans.position.y));
 		
 		if (targetDistance.x > aggroRangeX || targetDistance.y > aggroRangeY) {
 			// Take a break if far from player for a while
@@ -226,11 +226,11 @@ public class MafiaSmall : BaseAI
 				stateTime = 4;
 			}
 			else if (targetDistance.y > 2) {
-				MoveTo(targetPos.x + Random.Range(-3, 3), runSpeed);
+				MoveTo(aggroPos.x + Random.Range(-3, 3), runSpeed);
 				PlayRun();
 			}
 			else {
-				MoveTo(targetPos.x + Random.Range(-0.5f, 0.5f), runSpeed);
+				MoveTo(aggroPos.x + Random.Range(-0.5f, 0.5f), runSpeed);
 				PlayRun();
 			}
 		}
@@ -258,7 +258,7 @@ public class MafiaSmall : BaseAI
 				}
 				// Jump up
 				else if (targetDistance.x < 2 && targetDistance.y > 0.5f && targetDistance.y < 5) {
-					if (targetPos.y > trans.position.y) {
+					if (aggroPos.y > trans.position.y) {
 						FacePlayer();
 						CancelMovement();
 						// Upward velocity for the uppercut jump, only when the player is above and

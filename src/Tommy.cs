@@ -221,9 +221,9 @@ public class Tommy : BaseAI
 		else{
 			Vector3 pos = shootTrans.localPosition; pos.x = Mathf.Abs(pos.x); shootTrans.localPosition = pos;}
 
-		Vector2 pos2 = shootTrans.position;
-		Vector3 towards = Quaternion.Euler(0,0,trans.eulerAngles.z) * (Vector3.right * facing);
-		ParticleFX.script.SpawnBullet(pos2, towards*16, trans.eulerAngles.z, cLight);
+		Vector2 spawnPos = shootTrans.position;
+		Vector3 dir = Quaternion.Euler(0,0,trans.eulerAngles.z) * (Vector3.right * facing);
+		ParticleFX.script.SpawnBullet(spawnPos, dir*16, trans.eulerAngles.z, cLight);
 	}
 
 
