@@ -36,7 +36,7 @@ public class BaseAI : MonoBehaviour
 	
 	
 	[NonSerialized]public EnemyType			type;
-	[NonSerialized]public float				gravity = 40.0f;
+	[NonSerialized]public float				gravity = Settings.gravity;
 	[NonSerialized]public float				maxFallSpeed = 30.0f;
 	[NonSerialized]public float				floorOffset = -0.2f;
 	[NonSerialized]public float				wallOffset = 0.4f;

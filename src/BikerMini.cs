@@ -10,8 +10,6 @@ public class BikerMini : BaseAI
 	private GameObject shootObj;
 	private Transform shootTrans;
 	
-	public BikerMini() {}	
-	
 	public override void Start ()
 	{
 		//Startup stuff		

@@ -1,8 +1,6 @@
 using UnityEngine;
 [System.Serializable]
 public class Rat:BaseAI {
-	
-	public Rat (){}
 	public override void  Start (){
 		script=this;
 		SetupBaseAI ();

@@ -7,7 +7,6 @@ public class SmallNinja:BaseAI {
 	SmallNinjaState smallNinjaState;
 	float jumpHeight;
 	
-	public SmallNinja (){}
 	public override void  Start (){
 		script=this;
 		SetupBaseAI ();
