@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 public enum LightClassType{Point, Ambient}
 public enum LightQuality{High}
@@ -27,7 +26,7 @@ public class LightClass {
 
     public virtual void Reset(LightClass l) {
 
-		if (RuntimeServices.EqualityOperator(l, null)) {
+		if (l == null) {
 
 			r = 0.5f;
 			g = 0.5f;

@@ -100,7 +100,7 @@ public class SoundManager : MonoBehaviour
         {
             sound[i] = new SoundClass();
             sound[i].obj = new GameObject();
-            sound[i].obj.name = Boo.Lang.Runtime.RuntimeServices.op_Addition("Sound: ", i);
+            sound[i].obj.name = "Sound: " + i;
             sound[i].trans = sound[i].obj.transform;
             sound[i].audioSource = (AudioSource)sound[i].obj.AddComponent(typeof(AudioSource));
             sound[i].audioSource.priority = 64;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class TrailObject
@@ -43,7 +42,7 @@ public class TrailObject
 
         var tmp = new TrailObject();
         tmp.obj = new GameObject();
-        tmp.obj.name = Boo.Lang.Runtime.RuntimeServices.op_Addition(obj.name, " trail");
+        tmp.obj.name = obj.name + " trail";
         tmp.trans = tmp.obj.transform;
         tmp.colour = new Color(0.5f, 0.5f, 0.5f, 0.5f);
         tmp.obj.AddComponent("MeshRenderer");
@@ -67,8 +66,8 @@ public class TrailObject
         {
             // Only copies carry per-vertex colours; UpdateColour on a reference trail has no
             // colours array to fill.
-            tmp.colours = new Color[Extensions.get_length(tmp.mesh.vertices)];
-            for (int i = 0; i < Extensions.get_length(tmp.mesh.vertices); i++)
+            tmp.colours = new Color[tmp.mesh.vertices.Length];
+            for (int i = 0; i < tmp.mesh.vertices.Length; i++)
             {
                 tmp.colours[i] = tmp.colour;
             }
@@ -92,7 +91,7 @@ public class TrailObject
 
     public virtual void UpdateColour()
     {
-        for (int i = 0; i < Extensions.get_length(mesh.vertices); i++)
+        for (int i = 0; i < mesh.vertices.Length; i++)
         {
             colours[i] = colour;
         }

@@ -371,7 +371,7 @@ public class Zone : MonoBehaviour
             return false;	
 		
         AnimationState item;
-        IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(_animation);
+        IEnumerator enumerator = _animation.GetEnumerator();
 		
         while (enumerator.MoveNext()) 
         {
