@@ -1587,7 +1587,7 @@ public class Player : MonoBehaviour
 					case zoneType.water:
 						// Bubbles appear only when the head, about 2 units above the feet, is
 						// below the water surface.
-						if(!(trans.position.y + 2f >= zoneList[i].uCollider.bounds.center.y + zoneList[i].uCollider.bounds.extents.y))
+						if(trans.position.y + 2f < zoneList[i].uCollider.bounds.center.y + zoneList[i].uCollider.bounds.extents.y)
 							if(Random.Range(0,200) < 5)
 								ParticleFX.script.Bubble(trans.position + new Vector3(0,cCollider.size.y*2-0.1f,0),new Color(0.5f,0.5f,0.5f,0.5f));
 						break;

@@ -15,7 +15,7 @@ public class ResetAnims : MonoBehaviour {
 	/// </summary>
 	public virtual void Awake()
 	{
-		trans = this.transform;
+		trans = transform;
 		script = this;
 		GameObject[] objs=(GameObject[])FindObjectsOfType(typeof(GameObject));
 		foreach(GameObject go in objs)

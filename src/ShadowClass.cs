@@ -108,7 +108,7 @@ public class ShadowClass : MonoBehaviour
             type = ShadowType.Auto;
         }
 
-        if (!(bool)shadowShader)
+        if (!shadowShader)
         {
             shadowShader = Shader.Find("2D Shadow");
         }
@@ -118,7 +118,6 @@ public class ShadowClass : MonoBehaviour
         parentRend = gameObject.renderer;
         parentMesh = ((MeshFilter)gameObject.GetComponent(typeof(MeshFilter))).mesh;
         parentMF = (MeshFilter)gameObject.GetComponent(typeof(MeshFilter));
-        this.renderRot = default(Quaternion);
         renderRot = Quaternion.identity;
         // A per-instance copy, so setting _data on it leaves the shared material of other objects
         // untouched.
@@ -127,7 +126,7 @@ public class ShadowClass : MonoBehaviour
         pos.z = Depth.SHADOW;
 
         // A random start of 0 to 0.5 seconds spreads the shadows' timed updates across frames.
-        timer = (float)UnityEngine.Random.Range(0, 0.5f);
+        timer = UnityEngine.Random.Range(0, 0.5f);
     }
 
     public virtual void CanReset()
@@ -160,7 +159,7 @@ public class ShadowClass : MonoBehaviour
     {
         shadowHitPos = yPos;
         targetAlpha = defaultAlpha;
-        if (!(yPos >= pos.y))
+        if (yPos < pos.y)
         {
             pos.y = yPos;
         }
@@ -176,7 +175,7 @@ public class ShadowClass : MonoBehaviour
         }
 
         timer -= 1 * Engine.dt;
-        if (!(timer >= 0))
+        if (timer < 0)
         {
             if (z)
             {
@@ -186,7 +185,7 @@ public class ShadowClass : MonoBehaviour
             timer = autoUpdateDelay;
             // Shader data goes out only when the timer runs out, every autoUpdateDelay seconds,
             // not every frame.
-            this.mat.SetVector("_data", new Vector4(scale, alpha, (float)0, (float)0));
+            mat.SetVector("_data", new Vector4(scale, alpha, 0, 0));
         }
 
         renderPos = pos + offset;
@@ -199,9 +198,9 @@ public class ShadowClass : MonoBehaviour
     public virtual void Calculate()
     {
         pos.x = parentTrans.position.x;
-        var rh = default(RaycastHit);
-        var start = parentTrans.position + new Vector3((float)0, shadowStart, (float)0);
-        var end = parentTrans.position + new Vector3((float)0, shadowStart - shadowLength, (float)0);
+        RaycastHit rh;
+        var start = parentTrans.position + new Vector3(0, shadowStart, 0);
+        var end = parentTrans.position + new Vector3(0, shadowStart - shadowLength, 0);
         pos.y = Mathf.Lerp(pos.y, shadowHitPos, 20 * Engine.dt);
         alpha = Mathf.Lerp(alpha, targetAlpha, 10 * Engine.dt);
         scale = Mathf.Lerp(scale, targetScale, 10 * Engine.dt);
@@ -212,7 +211,7 @@ public class ShadowClass : MonoBehaviour
 
         timer -= 1 * Engine.dt;
         Zone z;
-        if (!(timer >= 0))
+        if (timer < 0)
         {
             if (Physics.Linecast(start, end, out rh, Mask.ALLPLATFORMS))
             {
@@ -221,7 +220,7 @@ public class ShadowClass : MonoBehaviour
                 // start, alpha is (1 - 1.5/3) * 0.6 = 0.3.
                 targetAlpha = (1 - Mathf.Abs(start.y - shadowHitPos) / shadowLength) * defaultAlpha;
                 pos.y = Mathf.Lerp(pos.y, shadowHitPos, 10 * Engine.dt);
-                z = Engine.script.GetColliderZone((Collider)rh.collider);
+                z = Engine.script.GetColliderZone(rh.collider);
                 if (z)
                 {
                     targetScale = z.shadowAngle;
@@ -234,13 +233,13 @@ public class ShadowClass : MonoBehaviour
                 alpha = 0;
                 // With no hit, a shadow left above the cast start, or more than shadowLength+0.1
                 // below it, is moved back to the start height.
-                if (!(start.y >= pos.y))
+                if (start.y < pos.y)
                 {
                     shadowHitPos = start.y;
                     pos.y = start.y;
                 }
 
-                if (!(start.y <= pos.y + shadowLength + 0.1f))
+                if (start.y > pos.y + shadowLength + 0.1f)
                 {
                     shadowHitPos = start.y;
                     pos.y = start.y;
@@ -252,7 +251,7 @@ public class ShadowClass : MonoBehaviour
             // even frame skips this update.
             if (Engine.count % 2 != 0)
             {
-                mat.SetVector("_data", new Vector4(scale, alpha, (float)0, (float)0));
+                mat.SetVector("_data", new Vector4(scale, alpha, 0, 0));
             }
         }
 

@@ -172,13 +172,13 @@ public class SoundManager : MonoBehaviour
         }
 
         sound[a].audioSource.enabled = true;
-        sound[a].trans.position = new Vector3(pos.x, pos.y, (float)0);
+        sound[a].trans.position = new Vector3(pos.x, pos.y, 0);
         sound[a].data = soundData;
         sound[a].audioSource.clip = soundData.clip;
         // Random.Range with floats includes both ends, so v1 == v2 gives that exact value.
-        sound[a].v = (float)UnityEngine.Random.Range(soundData.v1, soundData.v2);
+        sound[a].v = UnityEngine.Random.Range(soundData.v1, soundData.v2);
         sound[a].audioSource.volume = sound[a].v * soundVolumePrefs;
-        sound[a].p = (float)UnityEngine.Random.Range(soundData.p1, soundData.p2);
+        sound[a].p = UnityEngine.Random.Range(soundData.p1, soundData.p2);
         sound[a].audioSource.pitch = sound[a].p;
         sound[a].audioSource.Play();
     }
@@ -192,7 +192,7 @@ public class SoundManager : MonoBehaviour
         }
 
         sound[a].audioSource.enabled = true;
-        sound[a].trans.position = new Vector3(pos.x, pos.y, (float)0);
+        sound[a].trans.position = new Vector3(pos.x, pos.y, 0);
         sound[a].data = soundData;
         sound[a].audioSource.clip = soundData.clip;
         sound[a].v = volume;
@@ -211,7 +211,7 @@ public class SoundManager : MonoBehaviour
         musicLoop = loop;
         targetV = tv;
         targetP = tp;
-        if (!(ts >= 0.01f))
+        if (ts < 0.01f)
         {
             ts = 0.01f;
         }
@@ -242,7 +242,7 @@ public class SoundManager : MonoBehaviour
     {
         // Swaps or stops only once the volume is below 0.001. The new clip starts at volume 0 and
         // pitch 1, then moves to its targets.
-        if (fadeAndSwitchMusic && !(currentV >= 0.001f))
+        if (fadeAndSwitchMusic && currentV < 0.001f)
         {
             currentV = 0;
             currentP = 1;
@@ -280,32 +280,32 @@ public class SoundManager : MonoBehaviour
 
         // Moves one step per tick, then snaps when within a step (at least 0.05), so a step that
         // would go past the target and come back settles on it.
-        if (!(currentV >= targetV))
+        if (currentV < targetV)
         {
             currentV += tweenSpeed;
         }
 
-        if (!(currentV <= targetV))
+        if (currentV > targetV)
         {
             currentV -= tweenSpeed;
         }
 
-        if (!(currentP >= targetP))
+        if (currentP < targetP)
         {
             currentP += tweenSpeed;
         }
 
-        if (!(currentP <= targetP))
+        if (currentP > targetP)
         {
             currentP -= tweenSpeed;
         }
 
-        if (!(Mathf.Abs(currentV - targetV) >= Mathf.Max(tweenSpeed, 0.05f)))
+        if (Mathf.Abs(currentV - targetV) < Mathf.Max(tweenSpeed, 0.05f))
         {
             currentV = targetV;
         }
 
-        if (!(Mathf.Abs(currentP - targetP) >= Mathf.Max(tweenSpeed, 0.05f)))
+        if (Mathf.Abs(currentP - targetP) < Mathf.Max(tweenSpeed, 0.05f))
         {
             currentP = targetP;
         }
@@ -313,8 +313,7 @@ public class SoundManager : MonoBehaviour
 
     public virtual int GetFreeAudioSource()
     {
-        int i = 0;
-        for (; i < poolSize; i++)
+        for (int i = 0; i < poolSize; i++)
         {
             if (!sound[i].audioSource.enabled)
             {
@@ -330,14 +329,14 @@ public class SoundManager : MonoBehaviour
         fadeAndSwitchMusic = true;
         nextMusicClip = null;
         // The volume may only be lowered here, never raised.
-        if (!(volume >= currentV))
+        if (volume < currentV)
         {
             currentV = volume;
         }
 
         // Stops at once only for a negative volume. Otherwise the timer fades out and, as
         // nextMusicClip is null, clears the clip.
-        if (!(currentV >= 0))
+        if (currentV < 0)
         {
             currentV = 0;
             music.audioSource.Stop();

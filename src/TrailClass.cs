@@ -78,9 +78,7 @@ public class TrailClass : MonoBehaviour
 
     public virtual void DeferredHide()
     {
-        var i = default(int);
-        i = 0;
-        for (; i < amount; i++)
+        for (int i = 0; i < amount; i++)
         {
             list[i].rend.enabled = false;
         }
@@ -88,12 +86,10 @@ public class TrailClass : MonoBehaviour
 
     public virtual void Calculate()
     {
-        var i = default(int);
         int a = list.Count;
         if (!parent.rend.enabled || !parent.obj.activeInHierarchy)
         {
-            i = 0;
-            for (; i < a; i++)
+            for (int i = 0; i < a; i++)
             {
                 list[i].rend.enabled = false;
             }
@@ -105,7 +101,7 @@ public class TrailClass : MonoBehaviour
         oldPos = parent.trans.position;
         // Counts moving frames. Frame 1 always drops a copy, then copies are spaced by
         // updateDistance; stopping resets the count to 0.
-        if (Mathf.Abs(vel.x) > 0.01f || !(Mathf.Abs(vel.y) <= 0.01f))
+        if (Mathf.Abs(vel.x) > 0.01f || Mathf.Abs(vel.y) > 0.01f)
         {
             moving++;
         }
@@ -114,16 +110,14 @@ public class TrailClass : MonoBehaviour
             moving = 0;
         }
 
-        var currentType = type;
-        if (currentType == TrailType.Static)
+        if (type == TrailType.Static)
         {
-            i = 0;
-            for (; i < a; i++)
+            for (int i = 0; i < a; i++)
             {
                 // Alpha keeps falling while hidden, so every faded-out copy is free to be placed
                 // again.
                 list[i].colour.a = list[i].colour.a - fadeSpeed * Engine.dt;
-                if (!(list[i].colour.a >= 0))
+                if (list[i].colour.a < 0)
                 {
                     list[i].rend.enabled = false;
                     if (moving != 0)
@@ -134,14 +128,14 @@ public class TrailClass : MonoBehaviour
                             d = updateDistance + 1;
                         }
 
-                        if (!(d <= updateDistance))
+                        if (d > updateDistance)
                         {
                             moving = 2;
                             lastUpdatePosition = parent.trans.position;
                             list[i].colour.a = colour.a;
                             list[i].UpdateVerts();
                             // Set 0.01 further in z than the object.
-                            list[i].trans.position = parent.trans.position + new Vector3((float)0, (float)0, 0.01f);
+                            list[i].trans.position = parent.trans.position + new Vector3(0, 0, 0.01f);
                             list[i].rend.enabled = true;
                         }
                     }
@@ -158,13 +152,11 @@ public class TrailClass : MonoBehaviour
 
     public virtual void Create()
     {
-        var i = default(int);
         mat = parent.rend.sharedMaterial;
         // Alphas rise evenly: with amount 3 and colour.a 0.5 they are 0.125, 0.25 and 0.375.
         float d = colour.a / (amount + 1);
         float d2 = d;
-        i = 0;
-        for (; i < amount; i++)
+        for (int i = 0; i < amount; i++)
         {
             TrailObject t = null;
             if (stickyFrames)

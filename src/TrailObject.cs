@@ -35,7 +35,7 @@ public class TrailObject
     /// </summary>
     public static TrailObject Create(GameObject obj, bool reference)
     {
-        if (!(bool)obj)
+        if (!obj)
         {
             return null;
         }

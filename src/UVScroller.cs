@@ -43,22 +43,22 @@ public class UVScroller : MonoBehaviour
 
         pos += speed * Engine.dt;
         // An offset below 1 gets 1 added each frame, so it ends up in the range 1 to 2.
-        if (!(pos.x <= 1))
+        if (pos.x > 1)
         {
             pos.x = pos.x - 1;
         }
 
-        if (!(pos.x >= 1))
+        if (pos.x < 1)
         {
             pos.x = pos.x + 1;
         }
 
-        if (!(pos.y <= 1))
+        if (pos.y > 1)
         {
             pos.y = pos.y - 1;
         }
 
-        if (!(pos.y >= 1))
+        if (pos.y < 1)
         {
             pos.y = pos.y + 1;
         }

@@ -247,10 +247,10 @@ public class Utility : UnityEngine.MonoBehaviour {
 		// A and beyond the segment length clamps to B.
 		float t = UnityEngine.Vector2.Dot(p, v) - UnityEngine.Vector2.Dot(A, v);
 		UnityEngine.Vector2 q = new UnityEngine.Vector2 ();
-		if(!(t >= 0)) 
+		if(t < 0) 
 		q = A;
 		else
-		if(!(t <= UnityEngine.Vector2.Distance(A, B))) 
+		if(t > UnityEngine.Vector2.Distance(A, B)) 
 		q = B;
 		else
 		q = A + t * v;
@@ -267,7 +267,7 @@ public class Utility : UnityEngine.MonoBehaviour {
 		fpsAccum += (UnityEngine.Time.timeScale / Engine.dt);
 		fpsFrames++;
 		// Resets after each report so every average covers only the frames of one interval.
-		if(!(fpsTimeLeft > 0)) {
+		if(fpsTimeLeft <= 0) {
 			fpsText = (string.Empty + ((fpsAccum / fpsFrames)).ToString("f2"));
 			fpsTimeLeft = updateInterval;
 			fpsAccum = 0;

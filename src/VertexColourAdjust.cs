@@ -10,12 +10,12 @@ public class VertexColourAdjust : UnityEngine.MonoBehaviour {
 	public virtual void Start() {
 		// Does nothing when the object has no MeshFilter or mesh.
 		UnityEngine.MeshFilter filter = ((UnityEngine.MeshFilter) GetComponent(typeof(UnityEngine.MeshFilter)) );
-		if(!((bool)filter)) 
+		if(!filter) 
 		return;
 		// Reading mesh gives this object its own mesh instance, so shared meshes elsewhere keep
 		// their colours.
 		UnityEngine.Mesh mesh = filter.mesh;
-		if(!((bool)mesh)) 
+		if(!mesh) 
 		return;
 		int vertexCount = mesh.vertices.Length;
 		UnityEngine.Color[] colours = new UnityEngine.Color[vertexCount];
@@ -29,6 +29,6 @@ public class VertexColourAdjust : UnityEngine.MonoBehaviour {
 	}
 	public VertexColourAdjust() {
 		// Default is mid grey at half alpha.
-		this.colour = new UnityEngine.Color(0.5F, 0.5F, 0.5F, 0.5F);
+		colour = new UnityEngine.Color(0.5F, 0.5F, 0.5F, 0.5F);
 	}
 }
