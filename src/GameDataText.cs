@@ -24,9 +24,8 @@ public class GameDataText : MonoBehaviour {
 		
         if (font == null)
             return;
-        string[] items = combinedText.Split(","[0]);
+        string[] items = combinedText.Split(',');
         string tagline = string.Empty;
-        string localline = string.Empty;
         ls = LingoSource.FindLingo(lingoSource);
 
         // if lingo exists, look inside
@@ -34,11 +33,11 @@ public class GameDataText : MonoBehaviour {
         {
             for (int i=0; i<items.Length; i++) 
             {
-                int _localNum = 0;
+                int parsed = 0;
                 int localNum = -1;
 
-                if (int.TryParse(items[i], out _localNum)) 
-                    localNum = _localNum;
+                if (int.TryParse(items[i], out parsed)) 
+                    localNum = parsed;
 
                 // An index must be below numItems - 1 to count as a lingo entry. Otherwise the
                 // item, including the last index, is looked up as a game data key.

@@ -242,9 +242,8 @@ public class LingoSay : MonoBehaviour {
 		// forced to zero.
 		boxTrans.position = trans.position + pos;
 
-		int z = 0;
 		Vector3 v = boxTrans.eulerAngles;
-		v.z = z;
+		v.z = 0;
 		boxTrans.eulerAngles = v; }
 
 	public virtual void TickPos(Vector3 newPos) {
@@ -253,19 +252,17 @@ public class LingoSay : MonoBehaviour {
 		// and a positive one puts it at the top. Its length scales with tween.y.
 		if (tickPos.y < 0) {
 
-			float yy = -boxRend.bounds.extents.y;
-			Vector3 zz = tickTrans.localPosition;
-			zz.y = yy;
-			tickTrans.localPosition = zz;
+			Vector3 localPos = tickTrans.localPosition;
+			localPos.y = -boxRend.bounds.extents.y;
+			tickTrans.localPosition = localPos;
 
 			tickSprite.scale = new Vector2(0.015f, -tickPos.y * tween.y);
 			tickSprite.shear = new Vector2(-tickPos.x * tween.y, 0); }
 		else {
 
-			float yy = boxRend.bounds.extents.y;
-			Vector3 zz = tickTrans.localPosition;
-			zz.y = yy;
-			tickTrans.localPosition = zz;
+			Vector3 localPos = tickTrans.localPosition;
+			localPos.y = boxRend.bounds.extents.y;
+			tickTrans.localPosition = localPos;
 
 			tickSprite.scale = new Vector2(0.02f, -tickPos.y * tween.y);
 			tickSprite.shear = new Vector2(tickPos.x * tween.y, 0); }
@@ -280,19 +277,17 @@ public class LingoSay : MonoBehaviour {
 	
 		if (tickPos.y < 0) {
 
-			float yy = -boxRend.bounds.extents.y;
-			Vector3 zz = tickTrans.localPosition;
-			zz.y = yy;
-			tickTrans.localPosition = zz;
+			Vector3 localPos = tickTrans.localPosition;
+			localPos.y = -boxRend.bounds.extents.y;
+			tickTrans.localPosition = localPos;
 
 			tickSprite.scale = new Vector2(0.015f, -tickPos.y * (1 - tween.y));
 			tickSprite.shear = new Vector2(-tickPos.x * (1 - tween.y), 0); }
 		else {
 
-			float yy = boxRend.bounds.extents.y;
-			Vector3 zz = tickTrans.localPosition;
-			zz.y = yy;
-			tickTrans.localPosition = zz;
+			Vector3 localPos = tickTrans.localPosition;
+			localPos.y = boxRend.bounds.extents.y;
+			tickTrans.localPosition = localPos;
 
 			tickSprite.scale = new Vector2(0.02f, -tickPos.y * (1 - tween.y));
 			tickSprite.shear = new Vector2(tickPos.x * (1 - tween.y), 0); }

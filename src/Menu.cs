@@ -140,11 +140,9 @@ public class Menu : MonoBehaviour
 			if (resetBoxTween >= 1)
 				resetBoxTween = 1;
 
-			var rot = TweenClass.Hermite(0,180, resetBoxTween);
-
-			var al = resetBox.eulerAngles;
-			al.y = rot;
-			resetBox.eulerAngles = (al);
+			var angles = resetBox.eulerAngles;
+			angles.y = TweenClass.Hermite(0,180, resetBoxTween);
+			resetBox.eulerAngles = angles;
 		}
 		else
 		{
@@ -152,11 +150,9 @@ public class Menu : MonoBehaviour
 			if (resetBoxTween <= 0)
 				resetBoxTween = 0;
 
-			var rot2 = TweenClass.Hermite(0,180, resetBoxTween);
-
-			var al2 = resetBox.eulerAngles;
-			al2.y = rot2;
-			resetBox.eulerAngles = (al2);
+			var angles = resetBox.eulerAngles;
+			angles.y = TweenClass.Hermite(0,180, resetBoxTween);
+			resetBox.eulerAngles = angles;
 		}
 	}
 

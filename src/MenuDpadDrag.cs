@@ -80,7 +80,7 @@ public class MenuDpadDrag : MonoBehaviour
 		Vector2 screen = Render.script.GetScreenUnitSizeFixed(5.5f)*0.5f;
 		// Extents are half the sprite size, so the whole sprite, not just its centre, stays on
 		// screen.
-		Vector2 trendAdd = rend.bounds.extents;
+		Vector2 extents = rend.bounds.extents;
 
 		lp = trans.localPosition;
 		lp.x = pos.x - offset.x;
@@ -91,49 +91,49 @@ public class MenuDpadDrag : MonoBehaviour
 
 
 		// keep in bounds
-		if (trans.localPosition.x - trendAdd.x < -screen.x)
+		if (trans.localPosition.x - extents.x < -screen.x)
 		{
 			lp = trans.localPosition;
-			lp.x = -screen.x + trendAdd.x;
+			lp.x = -screen.x + extents.x;
 			trans.localPosition = lp;
 		}
 
-		if (trans.localPosition.x + trendAdd.x > screen.x)
+		if (trans.localPosition.x + extents.x > screen.x)
 		{
 			lp = trans.localPosition;
-			lp.x = screen.x - trendAdd.x;
+			lp.x = screen.x - extents.x;
 			trans.localPosition = lp;
 		}
 
 
-		if (trans.localPosition.y - trendAdd.y < -screen.y)
+		if (trans.localPosition.y - extents.y < -screen.y)
 		{
 			lp = trans.localPosition;
-			lp.y = -screen.y + trendAdd.y;
+			lp.y = -screen.y + extents.y;
 			trans.localPosition = lp;
 		}
 
-		if (trans.localPosition.y + trendAdd.y > screen.y)
+		if (trans.localPosition.y + extents.y > screen.y)
 		{
 			lp = trans.localPosition;
-			lp.y = screen.y - trendAdd.y;
+			lp.y = screen.y - extents.y;
 			trans.localPosition = lp;
 		}
 
 		// Negative constrainSide keeps the control on the left half, positive on the right.
 		if (constrainSide<0)
-			if (trans.localPosition.x + trendAdd.x > 0)
+			if (trans.localPosition.x + extents.x > 0)
 			{
 				lp = trans.localPosition;
-				lp.x = -trendAdd.x;
+				lp.x = -extents.x;
 				trans.localPosition = lp;
 			}
 
 		if (constrainSide>0)
-			if (trans.localPosition.x - trendAdd.x < 0)
+			if (trans.localPosition.x - extents.x < 0)
 			{
 				lp = trans.localPosition;
-				lp.x = trendAdd.x;
+				lp.x = extents.x;
 				trans.localPosition = lp;
 			}
 
@@ -149,19 +149,19 @@ public class MenuDpadDrag : MonoBehaviour
 	public void Drag(Vector3 hitPos) {
 	
 		// keep DPAD in UI space
-		Vector3 hp = trans.parent.position;
+		Vector3 parentPos = trans.parent.position;
 		
 		if (pressCount<=0)
 		{
 			// On a fresh press the offset from the grab point is kept so the control does not jump
 			// to centre on the finger.
-			pos = hitPos - hp;
+			pos = hitPos - parentPos;
 			offset = pos - trans.localPosition;
 			pressCount = 1;
 		}
 		
 		// Store the target for smoothing
-		target = hitPos - hp;
+		target = hitPos - parentPos;
 		pressCount+=1;
 	}
 }

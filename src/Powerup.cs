@@ -67,10 +67,9 @@ public class Powerup : MonoBehaviour {
 		collider.isTrigger = true;
 
 		// lock the z coordinate
-		float z;
 		Vector3 pos = trans.position;
 		// All pickups sit at the same depth, whatever z they were placed at.
-		pos.z = z = Depth.PICKUPS;
+		pos.z = Depth.PICKUPS;
 		trans.position = pos;
 	}
 

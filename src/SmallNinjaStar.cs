@@ -58,29 +58,29 @@ public class SmallNinjaStar : MonoBehaviour
    public void OnTriggerEnter(Collider other)
 	{
 		float angle;
-		GameObject goc;
+		GameObject otherObj;
 		
-		goc=other.gameObject;
-		int lay = goc.layer;
+		otherObj=other.gameObject;
+		int layer = otherObj.layer;
 		
 		// A zone collider counts as a player hit only when its parent is one of the two player
 		// transforms.
-		if (lay == Layer.ZONECOLLIDER) {
+		if (layer == Layer.ZONECOLLIDER) {
 			Player player = null;
-			if (goc.transform.parent == Player.joeScript.trans)
+			if (otherObj.transform.parent == Player.joeScript.trans)
 				player = Player.joeScript;
-			if (goc.transform.parent == Player.jimScript.trans)
+			if (otherObj.transform.parent == Player.jimScript.trans)
 				player = Player.jimScript;
 			player.Hurt (false);
 			// Adding 180 points the puff back along the incoming path.
 			angle = Utility.Angle2D (0, 0, vel.x, vel.y) + 180;
 			ParticleFX.script.BulletPuff (trans.position, angle);
 			Disable ();
-		}else if(lay == Layer.PLATFORM){
+		}else if(layer == Layer.PLATFORM){
 			angle = Utility.Angle2D (0, 0, vel.x, vel.y) + 180;
 			ParticleFX.script.BulletPuff (trans.position, angle);
 			Disable ();
-		}else if(lay == Layer.PLATFORMPASS){
+		}else if(layer == Layer.PLATFORMPASS){
 			angle = Utility.Angle2D (0, 0, vel.x, vel.y) + 180;
 			ParticleFX.script.BulletPuff (trans.position, angle);
 			Disable ();
