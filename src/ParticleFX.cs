@@ -70,7 +70,7 @@ public class ParticleFX : MonoBehaviour
 				// objects, and a reused slot would otherwise follow that transform.
 				part[i].trans.parent=null;
 				Vector3 r=part[i].trans.eulerAngles;
-				float z=r.z=0;
+				r.z=0;
 				part[i].trans.eulerAngles=r;
 				part[i].hasBeenRenderedCount=0;
 				part[i].flail.Reset();part[i].flail.size=new Vector2(0.1f,0.1f);
@@ -186,7 +186,7 @@ public class ParticleFX : MonoBehaviour
 			part[i].vel=Vector3.zero;
 			// vec2.x is the spin rate in degrees per second, 400 to 1000 scaled by speedAdd, with
 			// a random sign.
-			part[i].vec2.x=(float)Random.Range(400,1000)*speedAdd;
+			part[i].vec2.x=Random.Range(400,1000)*speedAdd;
 			if(Random.Range(0,100)>50)part[i].vec2.x=-part[i].vec2.x;
 			part[i].vel=_vel;
 		}
@@ -539,19 +539,16 @@ public class ParticleFX : MonoBehaviour
 				}else
 
 				if(type==ParticleType.Bubble)
-				{	float w=TweenClass.Lerp(0.02f,0.06f,part[i].life);
-					Vector2 r=part[i].sprite.scale;
-					float x=r.x=w;
+				{	Vector2 r=part[i].sprite.scale;
+					r.x=TweenClass.Lerp(0.02f,0.06f,part[i].life);
 					part[i].sprite.scale=r;
-					float s=part[i].sprite.scale.x;
 					Vector2 t=part[i].sprite.scale;
-					float y=t.y=s;
+					t.y=part[i].sprite.scale.x;
 					part[i].sprite.scale=t;
 					// Bubbles rise at 0.5 units per second while growing from 0.02 to 0.06 over
 					// about 2.9 s as life goes to 1.
-					float u=part[i].trans.position.y+0.5f*Engine.dt;
 					Vector3 v=part[i].trans.position;
-					float z=v.y=u;
+					v.y=part[i].trans.position.y+0.5f*Engine.dt;
 					part[i].trans.position=v;
 					part[i].life+=0.35f*Engine.dt;if(part[i].life>1)part[i].life=1;
 					// The fade is on originalColour but the test reads sprite.color, which
@@ -560,26 +557,22 @@ public class ParticleFX : MonoBehaviour
 				}else
 
 				if(type==ParticleType.Drip)
-				{	float w=part[i].trans.position.y-4f*Engine.dt;
-					Vector3 r=part[i].trans.position;
-					float x=r.y=w;
+				{	Vector3 r=part[i].trans.position;
+					r.y=part[i].trans.position.y-4f*Engine.dt;
 					part[i].trans.position=r;
 					part[i].originalColour.a-=2*Engine.dt;if(part[i].sprite.color.a<0)part[i].Disable();
 				}else
 
 				if(type==ParticleType.Thrust)
 				{	part[i].trans.position+=(Vector3)(part[i].vel*Engine.dt);
-					float w=part[i].trans.eulerAngles.z+part[i].vec2.x*Engine.dt;
 					Vector3 r=part[i].trans.eulerAngles;
-					float x=r.z=w;
+					r.z=part[i].trans.eulerAngles.z+part[i].vec2.x*Engine.dt;
 					part[i].trans.eulerAngles=r;
-					float s=part[i].sprite.scale.x+0.1f*Engine.dt;
 					Vector2 t=part[i].sprite.scale;
-					float y=t.x=s;
+					t.x=part[i].sprite.scale.x+0.1f*Engine.dt;
 					part[i].sprite.scale=t;
-					float u=part[i].sprite.scale.x;
 					Vector2 v=part[i].sprite.scale;
-					float z=v.y=u;
+					v.y=part[i].sprite.scale.x;
 					part[i].sprite.scale=v;
 					part[i].originalColour.a-=part[i].damp*Engine.dt;
 					if(part[i].originalColour.a<0)
@@ -664,9 +657,8 @@ public class ParticleFX : MonoBehaviour
 						// After 5 hits the can stops moving and rotating but stays alive until the
 						// 5 second limit.
 						if(part[i].hits<5)
-						{	float angle=part[i].trans.eulerAngles.z-part[i].vel.x*200*Engine.dt;
-							Vector3 r=part[i].trans.eulerAngles;
-							float z=r.z=angle;
+						{	Vector3 r=part[i].trans.eulerAngles;
+							r.z=part[i].trans.eulerAngles.z-part[i].vel.x*200*Engine.dt;
 							part[i].trans.eulerAngles=r;
 							part[i].vel.y-=Settings.gravity*Engine.dt;
 							part[i].flail.vel=part[i].vel*Engine.dt;
@@ -730,9 +722,8 @@ public class ParticleFX : MonoBehaviour
 				}else
 
 				if(type==ParticleType.Shiv)
-				{	float angle=part[i].trans.eulerAngles.z-part[i].vel.x*80*Engine.dt;
-					Vector3 r=part[i].trans.eulerAngles;
-					float z=r.z=angle;
+				{	Vector3 r=part[i].trans.eulerAngles;
+					r.z=part[i].trans.eulerAngles.z-part[i].vel.x*80*Engine.dt;
 					part[i].trans.eulerAngles=r;
 					if(part[i].flail.hitDirX!=0 || part[i].flail.hitDirY!=0)BulletHit(i);
 					part[i].flail.vel=part[i].vel*Engine.dt;
@@ -743,20 +734,17 @@ public class ParticleFX : MonoBehaviour
 				if(type==ParticleType.Earthquake)
 				{	if(part[i].life>0)
 					{	if(part[i].life<0.3f)
-						{	float s=part[i].sprite.scale.x-0.4f*Engine.dt;
-							Vector2 t=part[i].sprite.scale;
-							float y=t.x=s;
+						{	Vector2 t=part[i].sprite.scale;
+							t.x=part[i].sprite.scale.x-0.4f*Engine.dt;
 							part[i].sprite.scale=t;
 							if(part[i].sprite.scale.x<0)
-							{	int u=0;
-								Vector2 v=part[i].sprite.scale;
-								float z=v.x=u;
+							{	Vector2 v=part[i].sprite.scale;
+								v.x=0;
 								part[i].sprite.scale=v;
 						}	}
 						part[i].vec2.y+=0.5f*Engine.dt;
-						float s2=part[i].vec2.y*part[i].damp;
 						Vector2 t2=part[i].sprite.scale;
-						float y2=t2.y=s2;
+						t2.y=part[i].vec2.y*part[i].damp;
 						part[i].sprite.scale=t2;
 						// life starts at 1 and falls at 3 per second, so a quake lasts about a
 						// third of a second.
@@ -792,9 +780,8 @@ public class ParticleFX : MonoBehaviour
 						part[i].flail.vel=part[i].vel*Engine.dt;
 						part[i].flail.Calculate();
 						// Spin speeds up with each bounce: hits+2 scales the rate.
-						float angle=part[i].trans.eulerAngles.z-part[i].vel.x*40*(part[i].hits+2)*Engine.dt;
 						Vector3 r=part[i].trans.eulerAngles;
-						float z=r.z=angle;
+						r.z=part[i].trans.eulerAngles.z-part[i].vel.x*40*(part[i].hits+2)*Engine.dt;
 						part[i].trans.eulerAngles=r;
 						if(Offscreen(i))part[i].Disable();
 				}	}else
@@ -814,9 +801,8 @@ public class ParticleFX : MonoBehaviour
 				}else
 
 				if(type==ParticleType.Stars)
-				{	float r=Mathf.Cos(Time.time*2)*8;
-					Vector3 w=part[i].trans.eulerAngles;
-					float x=w.z=r;
+				{	Vector3 w=part[i].trans.eulerAngles;
+					w.z=Mathf.Cos(Time.time*2)*8;
 					part[i].trans.eulerAngles=w;
 					//destroy once the enemy zone is disabled, or we hit the end of life
 					if(part[i].life<0)if(part[i].originalColour.a<0)
@@ -937,7 +923,7 @@ public class ParticleFX : MonoBehaviour
 				part[index].vel=Vector2.zero;
 				part[index].flail.vel=Vector2.zero;
 				Vector3 r=part[index].trans.eulerAngles;
-				float z=r.z=0;
+				r.z=0;
 				part[index].trans.eulerAngles=r;
 				part[index].type=ParticleType.TeargasCanEmit;
 				part[index].life=0;

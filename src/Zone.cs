@@ -354,8 +354,8 @@ public class Zone : MonoBehaviour
             }
         }
 		
-        // Count includes null entries, so animSize equals animObj.Length.
-        animSize = System.Linq.Enumerable.Count(anim);
+        // Null entries count too, so animSize equals animObj.Length.
+        animSize = anim.Length;
         StartReset();
     }
 	
@@ -667,24 +667,22 @@ public class Zone : MonoBehaviour
         {
             if (reactToEnemies) 
             {
-                BaseAI _ai = Engine.script.GetColliderBaseAI(other);
+                BaseAI ai = Engine.script.GetColliderBaseAI(other);
 
-                if (_ai != null) 
+                if (ai != null) 
                 {
                     if (layer == Layer.ENEMYINACTIVE) return;
 					
                     if (zone == zoneType.water) 
                     {
-                        _ai.swimming = true;
+                        ai.swimming = true;
                         gameObject.name = "ALERT";
                     }
 
                     if (reactToEnemies) 
                     {				
                         // Pigeons skip the doneOnce check.
-                        if (_ai.type == EnemyType.Pigeon)
-                        { }
-                        else
+                        if (ai.type != EnemyType.Pigeon)
                         {
                             if (doneOnce) return;
 
@@ -692,7 +690,7 @@ public class Zone : MonoBehaviour
                                 doneOnce = true;
                         }
 					
-                        _ai.ZoneEnter(script);
+                        ai.ZoneEnter(script);
                     }
                 }	
             }
@@ -728,15 +726,15 @@ public class Zone : MonoBehaviour
         {	
             if (reactToEnemies) 
             {				
-                BaseAI _ai = Engine.script.GetColliderBaseAI(other);
+                BaseAI ai = Engine.script.GetColliderBaseAI(other);
 			
-                if (_ai != null) 
+                if (ai != null) 
                 {
                     if (zone == zoneType.water) 
-                        _ai.swimming = false;
+                        ai.swimming = false;
 				
                     if (reactToEnemies) 
-                        _ai.ZoneExit(script);
+                        ai.ZoneExit(script);
                 }	
             }
         }
@@ -766,7 +764,7 @@ public class Zone : MonoBehaviour
     /// </summary>
     public void TweenIn()
     {
-        bool go = true;
+        bool done = true;
 		
         for (int i=0; i<animSize; i++) 
         {
@@ -777,7 +775,7 @@ public class Zone : MonoBehaviour
                 else 
                 {
                     anim[i][animName[i]].speed += tweenInSpeed;
-                    go = false;
+                    done = false;
                 }
             }
 			
@@ -788,12 +786,12 @@ public class Zone : MonoBehaviour
                 else 
                 {
                     exAnim[i].GetCurrentAnimation().speed += tweenInSpeed;
-                    go = false;
+                    done = false;
                 }
             }
         }
 		
-        if (go) 
+        if (done) 
         {
             CancelInvoke("TweenIn");
             CancelInvoke("TweenOut");
@@ -806,7 +804,7 @@ public class Zone : MonoBehaviour
     /// </summary>
     public void TweenOut()
     {
-        bool go = true;
+        bool done = true;
 		
         for (int i=0; i<animSize; i++) 
         {			
@@ -822,7 +820,7 @@ public class Zone : MonoBehaviour
                 else 
                 {
                     anim[i][animName[i]].speed -= tweenOutSpeed;
-                    go = false;
+                    done = false;
                 }
             }
 			
@@ -838,12 +836,12 @@ public class Zone : MonoBehaviour
                 else 
                 {
                     exAnim[i].GetCurrentAnimation().speed -= tweenOutSpeed;
-                    go = false;
+                    done = false;
                 }
             }
         }
 		
-        if (go) 
+        if (done) 
         {	
             CancelInvoke("TweenIn");
             CancelInvoke("TweenOut");
