@@ -98,8 +98,7 @@ public class LingoSay : MonoBehaviour {
 
 		state = LingoState.Close;
 
-		// This parses as "= -1", the same as the next line.
-		currentLingo =- 1;
+		currentLingo = -1;
 		nextLingo = -1;
 
 		tween = Vector2.zero;

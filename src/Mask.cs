@@ -58,8 +58,4 @@ public static int ENEMYBULLET = 1 << Layer.ZONECOLLIDER | 1 << Layer.PLATFORM | 
 [System.NonSerialized]
 public static int GASCAN = 1 << Layer.ZONECOLLIDER | 1 << Layer.PLATFORM | 1 << Layer.PLATFORMPASS;
 
-public Mask ()
-{
-}
-
 }

@@ -1,13 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Has no fields or methods, and its constructor adds nothing.
+/// Has no fields or methods.
 /// </summary>
 [System.Serializable]
 public class Misc : MonoBehaviour
 {
-public Misc ()
-{
-}
-
 }

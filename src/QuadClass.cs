@@ -23,7 +23,4 @@ public class QuadClass
 
     public Color[] cols;
 
-    public QuadClass()
-    {
-    }
 }

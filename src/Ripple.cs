@@ -18,10 +18,6 @@ public class Ripple : MonoBehaviour
     [NonSerialized]
     public static bool rendered;
 
-    public Ripple()
-    {
-    }
-
     public virtual void Start()
     {
         mat = renderer.sharedMaterial;

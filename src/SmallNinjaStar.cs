@@ -10,8 +10,6 @@ public class SmallNinjaStar : MonoBehaviour
 	Vector3 vel;
 	SmallNinjaStar script;
 	
-	public SmallNinjaStar (){}
-
 	public void Awake (){
 		script=this;
 		trans = transform;

@@ -7,10 +7,6 @@ using UnityEngine;
 [Serializable]
 public class StringData : MonoBehaviour
 {
-    public StringData()
-    {
-    }
-
     public virtual void Main()
     {
     }

@@ -11,10 +11,6 @@ public class TextIO : MonoBehaviour
     [NonSerialized]
     public static StreamWriter f;
 
-    public TextIO()
-    {
-    }
-
     public static void WriteFile(string filePath)
     {
         f = new StreamWriter(filePath);

@@ -24,10 +24,6 @@ public class TrailObject
 
     public Mesh sourceMesh;
 
-    public TrailObject()
-    {
-    }
-
     /// <summary>
     /// A reference trail shares the source mesh, so it follows the source's animation. A
     /// non-reference trail gets its own copy and a colour array, holding a frozen frame with its

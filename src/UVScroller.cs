@@ -19,10 +19,6 @@ public class UVScroller : MonoBehaviour
 
     private Renderer rend;
 
-    public UVScroller()
-    {
-    }
-
     public virtual void Start()
     {
         mat = gameObject.renderer.sharedMaterial;

@@ -119,7 +119,7 @@ public class Utility : UnityEngine.MonoBehaviour {
 	}
 	public static float Angle2D(float x1, float y1, float x2, float y2) {
 		// Result is in degrees, from -180 to 180, measured from the positive x axis.
-		return UnityEngine.Mathf.Atan2((y2 - y1), (x2 - x1)) * 57.29578F;
+		return UnityEngine.Mathf.Atan2((y2 - y1), (x2 - x1)) * UnityEngine.Mathf.Rad2Deg;
 	}
 	public virtual bool RectCol(UnityEngine.Rect r1, UnityEngine.Rect r2) {
 		// Each test checks for a gap on one side; the rectangles overlap unless any gap exists.
@@ -217,22 +217,22 @@ public class Utility : UnityEngine.MonoBehaviour {
 	}
 	public static void SlowRigidbody(UnityEngine.Rigidbody rb, float amount, AxisType axis) {
 		UnityEngine.Vector3 v = new UnityEngine.Vector3 ();
-		AxisType selectedAxis = axis; {
-			if (selectedAxis == AxisType.XYZ ){
+		{
+			if (axis == AxisType.XYZ ){
 				// Force opposes velocity, but it is applied in local space while velocity is in
 				// world space, so results match only when the body is unrotated.
 				v = -rb.velocity;
 				rb.AddRelativeForce(v.x * amount, v.y * amount, v.z * amount);
 			}
-			else if (selectedAxis == AxisType.X ){
+			else if (axis == AxisType.X ){
 				v = -rb.velocity;
 				rb.AddRelativeForce(v.x * amount, 0, 0);
 			}
-			else if (selectedAxis == AxisType.Y ){
+			else if (axis == AxisType.Y ){
 				v = -rb.velocity;
 				rb.AddRelativeForce(0, v.y * amount, 0);
 			}
-			else if (selectedAxis == AxisType.Z ){
+			else if (axis == AxisType.Z ){
 				v = -rb.velocity;
 				rb.AddRelativeForce(0, 0, v.z * amount);
 			}
@@ -268,7 +268,7 @@ public class Utility : UnityEngine.MonoBehaviour {
 		fpsFrames++;
 		// Resets after each report so every average covers only the frames of one interval.
 		if(fpsTimeLeft <= 0) {
-			fpsText = (string.Empty + ((fpsAccum / fpsFrames)).ToString("f2"));
+			fpsText = (fpsAccum / fpsFrames).ToString("f2");
 			fpsTimeLeft = updateInterval;
 			fpsAccum = 0;
 			fpsFrames = 0;
@@ -299,8 +299,6 @@ public class Utility : UnityEngine.MonoBehaviour {
 		print("GUIFloat inactive");
 	}
 	public virtual void Main() {
-	}
-	public Utility() {
 	}
 	static Utility() {
 		updateInterval = 0.1F;
