@@ -42,7 +42,7 @@ public class Player : MonoBehaviour
 	
 	public float jumpSpeed = 10;
 	
-	public float gravity = 40;
+	public float gravity = Settings.gravity;
 	
 	public float acceleration = 4;
 	public float damping = 11;
