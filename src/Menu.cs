@@ -139,21 +139,17 @@ public class Menu : MonoBehaviour
 			resetBoxTween += 3*Engine.dt;
 			if (resetBoxTween >= 1)
 				resetBoxTween = 1;
-
-			var angles = resetBox.eulerAngles;
-			angles.y = TweenClass.Hermite(0,180, resetBoxTween);
-			resetBox.eulerAngles = angles;
 		}
 		else
 		{
 			resetBoxTween -= 3*Engine.dt;
 			if (resetBoxTween <= 0)
 				resetBoxTween = 0;
-
-			var angles = resetBox.eulerAngles;
-			angles.y = TweenClass.Hermite(0,180, resetBoxTween);
-			resetBox.eulerAngles = angles;
 		}
+
+		var angles = resetBox.eulerAngles;
+		angles.y = TweenClass.Hermite(0,180, resetBoxTween);
+		resetBox.eulerAngles = angles;
 	}
 
 	public void PlaySFX()

@@ -543,12 +543,12 @@ public class ParticleFX : MonoBehaviour
 					r.x=TweenClass.Lerp(0.02f,0.06f,part[i].life);
 					part[i].sprite.scale=r;
 					Vector2 t=part[i].sprite.scale;
-					t.y=part[i].sprite.scale.x;
+					t.y=t.x;
 					part[i].sprite.scale=t;
 					// Bubbles rise at 0.5 units per second while growing from 0.02 to 0.06 over
 					// about 2.9 s as life goes to 1.
 					Vector3 v=part[i].trans.position;
-					v.y=part[i].trans.position.y+0.5f*Engine.dt;
+					v.y+=0.5f*Engine.dt;
 					part[i].trans.position=v;
 					part[i].life+=0.35f*Engine.dt;if(part[i].life>1)part[i].life=1;
 					// The fade is on originalColour but the test reads sprite.color, which
@@ -558,7 +558,7 @@ public class ParticleFX : MonoBehaviour
 
 				if(type==ParticleType.Drip)
 				{	Vector3 r=part[i].trans.position;
-					r.y=part[i].trans.position.y-4f*Engine.dt;
+					r.y-=4f*Engine.dt;
 					part[i].trans.position=r;
 					part[i].originalColour.a-=2*Engine.dt;if(part[i].sprite.color.a<0)part[i].Disable();
 				}else
@@ -566,13 +566,13 @@ public class ParticleFX : MonoBehaviour
 				if(type==ParticleType.Thrust)
 				{	part[i].trans.position+=(Vector3)(part[i].vel*Engine.dt);
 					Vector3 r=part[i].trans.eulerAngles;
-					r.z=part[i].trans.eulerAngles.z+part[i].vec2.x*Engine.dt;
+					r.z+=part[i].vec2.x*Engine.dt;
 					part[i].trans.eulerAngles=r;
 					Vector2 t=part[i].sprite.scale;
-					t.x=part[i].sprite.scale.x+0.1f*Engine.dt;
+					t.x+=0.1f*Engine.dt;
 					part[i].sprite.scale=t;
 					Vector2 v=part[i].sprite.scale;
-					v.y=part[i].sprite.scale.x;
+					v.y=v.x;
 					part[i].sprite.scale=v;
 					part[i].originalColour.a-=part[i].damp*Engine.dt;
 					if(part[i].originalColour.a<0)
@@ -658,7 +658,7 @@ public class ParticleFX : MonoBehaviour
 						// 5 second limit.
 						if(part[i].hits<5)
 						{	Vector3 r=part[i].trans.eulerAngles;
-							r.z=part[i].trans.eulerAngles.z-part[i].vel.x*200*Engine.dt;
+							r.z-=part[i].vel.x*200*Engine.dt;
 							part[i].trans.eulerAngles=r;
 							part[i].vel.y-=Settings.gravity*Engine.dt;
 							part[i].flail.vel=part[i].vel*Engine.dt;
@@ -723,7 +723,7 @@ public class ParticleFX : MonoBehaviour
 
 				if(type==ParticleType.Shiv)
 				{	Vector3 r=part[i].trans.eulerAngles;
-					r.z=part[i].trans.eulerAngles.z-part[i].vel.x*80*Engine.dt;
+					r.z-=part[i].vel.x*80*Engine.dt;
 					part[i].trans.eulerAngles=r;
 					if(part[i].flail.hitDirX!=0 || part[i].flail.hitDirY!=0)BulletHit(i);
 					part[i].flail.vel=part[i].vel*Engine.dt;
@@ -735,7 +735,7 @@ public class ParticleFX : MonoBehaviour
 				{	if(part[i].life>0)
 					{	if(part[i].life<0.3f)
 						{	Vector2 t=part[i].sprite.scale;
-							t.x=part[i].sprite.scale.x-0.4f*Engine.dt;
+							t.x-=0.4f*Engine.dt;
 							part[i].sprite.scale=t;
 							if(part[i].sprite.scale.x<0)
 							{	Vector2 v=part[i].sprite.scale;
@@ -781,7 +781,7 @@ public class ParticleFX : MonoBehaviour
 						part[i].flail.Calculate();
 						// Spin speeds up with each bounce: hits+2 scales the rate.
 						Vector3 r=part[i].trans.eulerAngles;
-						r.z=part[i].trans.eulerAngles.z-part[i].vel.x*40*(part[i].hits+2)*Engine.dt;
+						r.z-=part[i].vel.x*40*(part[i].hits+2)*Engine.dt;
 						part[i].trans.eulerAngles=r;
 						if(Offscreen(i))part[i].Disable();
 				}	}else

@@ -217,25 +217,23 @@ public class Utility : UnityEngine.MonoBehaviour {
 	}
 	public static void SlowRigidbody(UnityEngine.Rigidbody rb, float amount, AxisType axis) {
 		UnityEngine.Vector3 v = new UnityEngine.Vector3 ();
-		{
-			if (axis == AxisType.XYZ ){
-				// Force opposes velocity, but it is applied in local space while velocity is in
-				// world space, so results match only when the body is unrotated.
-				v = -rb.velocity;
-				rb.AddRelativeForce(v.x * amount, v.y * amount, v.z * amount);
-			}
-			else if (axis == AxisType.X ){
-				v = -rb.velocity;
-				rb.AddRelativeForce(v.x * amount, 0, 0);
-			}
-			else if (axis == AxisType.Y ){
-				v = -rb.velocity;
-				rb.AddRelativeForce(0, v.y * amount, 0);
-			}
-			else if (axis == AxisType.Z ){
-				v = -rb.velocity;
-				rb.AddRelativeForce(0, 0, v.z * amount);
-			}
+		if (axis == AxisType.XYZ ){
+			// Force opposes velocity, but it is applied in local space while velocity is in
+			// world space, so results match only when the body is unrotated.
+			v = -rb.velocity;
+			rb.AddRelativeForce(v.x * amount, v.y * amount, v.z * amount);
+		}
+		else if (axis == AxisType.X ){
+			v = -rb.velocity;
+			rb.AddRelativeForce(v.x * amount, 0, 0);
+		}
+		else if (axis == AxisType.Y ){
+			v = -rb.velocity;
+			rb.AddRelativeForce(0, v.y * amount, 0);
+		}
+		else if (axis == AxisType.Z ){
+			v = -rb.velocity;
+			rb.AddRelativeForce(0, 0, v.z * amount);
 		}
 	}
 	public static float DistanceLineSegmentToPoint(UnityEngine.Vector2 A, UnityEngine.Vector2 B, UnityEngine.Vector2 p) {
